@@ -1,0 +1,250 @@
+namespace CloudReporter.ReportBoxes
+{
+    using System;
+    using CloudReporter.Language;
+
+    /// <summary>
+    /// Report numbers and the localized headings built from them. Day and month variants of a
+    /// report share the same last digits, for example 14 and 114 or 1025 and 1125.
+    /// </summary>
+    internal class BoxText
+    {
+        public BoxText()
+        {
+        }
+
+        public const int DailyFin = 11;
+        /// <summary>
+        /// Holds the 35 report numbers below, led by 0. No switch here lists 0, so it gets an empty
+        /// heading.
+        /// </summary>
+        public static int [] ReportCounter = { 0,11,111,211,311,12, 112,14,114,1014,1114,2014,2114,3014,3114,214,1214,314,1314,414,1414,514,1514,15,115,215,16,116,216,17,117,25,125,1025,1125, 64 };
+        public const int MonthlyFin = 111;
+        public const int MonthlyNet = 211;
+        public const int HourlyFin = 311;
+        public const int DailyFunc = 12;
+        public const int MonthlyFunc = 112;
+        public const int DailyItem = 14;
+        /// <summary>
+        /// The hex constants equal the decimal numbers used in the switches: 0x72 is 114, 0x7de is
+        /// 2014, 0x842 is 2114, 0xd6 is 214, 0x13a is 314, 0x19e is 414 and 0x202 is 514.
+        /// </summary>
+        public const int MonthlyItem = 0x72;
+        public const int DailyItemName = 1014;
+        public const int MonthlyItemName = 1114;
+        public const int DailyItemWGR = 0x7de;
+        public const int MonthlyItemWGR = 0x842;
+        public const int DailyItemGroup = 3014;
+        public const int MonthlyItemGroup = 3114;
+        public const int DailyTopQTY = 0xd6;
+        public const int MonthlyTopQTY = 1214;
+        public const int DailyTopAMT = 0x13a;
+        public const int MonthlyTopAMT = 1314;
+        public const int DailyItemByTime = 0x19e;
+        public const int MonthlyItemByTime = 1414;
+        public const int DailyTimeByItem = 0x202;
+        public const int MonthlyTimeByItem = 1514;
+        public const int DailyDept = 15;
+        /// <summary>
+        /// 0x73 is 115, 0xd7 is 215, 0x10 is 16, 0x74 is 116, 0xd8 is 216, 0x11 is 17, 0x75 is 117,
+        /// 0x19 is 25, 0x7d is 125, 0x401 is 1025 and 0x465 is 1125.
+        /// </summary>
+        public const int MonthlyDept = 0x73;
+        public const int DiagramDept = 0xd7;
+        public const int DailyGroup = 0x10;
+        public const int MonthlyGroup = 0x74;
+        public const int DiagramGroup = 0xd8;
+        public const int DailyClerk = 0x11;
+        public const int MonthlyClerk = 0x75;
+        public const int DailyTableAmount = 0x19;
+        public const int MonthlyTableAmount = 0x7d;
+        public const int DailyTableTime = 0x401;
+        public const int MonthlyTableTime = 0x465;
+        public const int StockReport = 64;
+
+        /// <summary>
+        /// Returns the LangHandler field for the report, fields 26 to 60 in case order. Any other
+        /// number returns an empty string, never null.
+        /// </summary>
+        public static string getHeadText(int reportNo)
+        {
+            string retString = string.Empty;
+            switch (reportNo)
+            {
+                case 11: retString = LangHandler.GetFieldString(26); break; // Financial day report
+                case 111: retString = LangHandler.GetFieldString(27); break; // Financial month report
+                case 211: retString = LangHandler.GetFieldString(28); break; // Net sales
+                case 311: retString = LangHandler.GetFieldString(29); break; // Hourly report
+                case 12: retString = LangHandler.GetFieldString(30); break; // Functions day report
+                case 112: retString = LangHandler.GetFieldString(31); break; // Functions month report
+                case 14: retString = LangHandler.GetFieldString(32); break; // Item sales day report
+                case 114: retString = LangHandler.GetFieldString(33); break; // Item sales month report
+                case 1014: retString = LangHandler.GetFieldString(34); break; // Item by name day report
+                case 1114: retString = LangHandler.GetFieldString(35); break; // Item by name month
+                case 2014: retString = LangHandler.GetFieldString(36); break; // Item by WGR day
+                case 2114: retString = LangHandler.GetFieldString(37); break; // Item by WGR month
+                case 3014: retString = LangHandler.GetFieldString(38); break; // Item by WGD day
+                case 3114: retString = LangHandler.GetFieldString(39); break; // Item by WGD month
+                case 214: retString = LangHandler.GetFieldString(40); break; // Top by QTY day
+                case 1214: retString = LangHandler.GetFieldString(41); break; // Top by QTY month
+                case 314: retString = LangHandler.GetFieldString(42); break; // Top by AMT day
+                case 1314: retString = LangHandler.GetFieldString(43); break; // Top by AMT month
+                case 414: retString = LangHandler.GetFieldString(44); break; // Item by time day
+                case 1414: retString = LangHandler.GetFieldString(45); break; // Item by time month
+                case 514: retString = LangHandler.GetFieldString(46); break; //Time by item day
+                case 1514: retString = LangHandler.GetFieldString(47); break; //Time by item month
+                case 15: retString = LangHandler.GetFieldString(48); break; //department day
+                case 115: retString = LangHandler.GetFieldString(49); break; //department month
+                case 215: retString = LangHandler.GetFieldString(50); break; //diagrrm department
+                case 16: retString = LangHandler.GetFieldString(51); break; //group day
+                case 116: retString = LangHandler.GetFieldString(52); break; //group month
+                case 216: retString = LangHandler.GetFieldString(53); break; //diagram group
+                case 17: retString = LangHandler.GetFieldString(54); break; //clerk day
+                case 117: retString = LangHandler.GetFieldString(55); break; //clerk month
+                case 25: retString = LangHandler.GetFieldString(56); break; //top table by amount daily
+                case 125: retString = LangHandler.GetFieldString(57); break; //top table by amount monthly
+                case 1025: retString = LangHandler.GetFieldString(58); break; //table by time daily
+                case 1125: retString = LangHandler.GetFieldString(59); break; //table by time monthly
+                case 64: retString = LangHandler.GetFieldString(60); break; //stockreport Daily only    
+            }
+            
+            
+            return retString;
+        }
+
+        /// <summary>
+        /// Joins the report name with its date. The formats begin with a space, so the name is
+        /// never run into the date.
+        /// </summary>
+        public static string getHeadDateText(int reportNo, DateTime start, DateTime end)
+        {
+            string retString = string.Empty;
+            switch (reportNo)
+            {
+                case 11: // Day with item - Financial
+                case 12: // Day with function
+                case 14: // Item sold day report
+                case 15: //department
+                case 16: //group
+                case 17: //clerk
+                case 25: //table
+                case 64://stockReport
+                case 214: // Top by QTY day
+                case 311: // Hourly report
+                case 314: // Top by AMT day
+                case 414: // Item by time day
+                case 514: // Time by item day
+                case 1014: // Item by name day report
+                case 1025://table by time daily
+                case 2014: // Item by WGR day
+                case 3014: // Item by group day
+                    // The format gives a two-digit day, a dot, the full month name and a
+                    // four-digit year. Month names come from the current culture because no format
+                    // provider is passed.
+                    retString = getHeadText(reportNo) + start.ToString(" dd.MMMM yyyy");
+                    // The end date is added only when the calendar days differ, so the time of day
+                    // never adds a range.
+                    if (start.Date != end.Date)
+                    {
+                        retString += end.ToString(" - dd.MMMM yyyy");
+                    }
+                    break;
+
+                case 111: // Month with item - Financial
+                case 112: // Month with function
+                case 114: // Item sold month report
+                case 115: //department
+                case 117: //clerk
+                case 125: //table
+                case 1114: // Item by name month
+                case 1125://table by time monthly
+                case 211: // Net sales
+                case 215: //department
+                case 216: //group
+                case 1214: // Top by QTY month
+                case 1314: // Top by AMT month
+                case 1414: // Item by time month
+                case 1514: // Time by item month
+                case 2114: // Item by WGR Month
+                case 3114: // Item by group month
+                    // Month reports show only the start's month and year. The end is ignored, so a
+                    // range across months still shows only the first.
+                    retString = getHeadText(reportNo) + start.ToString(" MMMM yyyy");
+                    break;
+
+                default:
+                    // Unlisted numbers give an empty string, not the bare report name.
+                    retString = "";
+                    break;
+            }
+			
+			
+            return retString;
+        }
+       
+        /// <summary>
+        /// Uses the same case lists and formats as getHeadDateText. A report number added to one
+        /// list should go in the other too, or the two headings differ.
+        /// </summary>
+        public static string getReportHeadDateText(int reportNo, DateTime start, DateTime end)
+        {
+            string retString = string.Empty;
+            switch (reportNo)
+            {
+                case 11: // Day with item - Financial
+                case 12: // Day with function
+                case 14: // Item sold day report
+                case 15: //department
+                case 16: //group
+                case 17: //clerk
+                case 25: //table
+                case 64://stockReport
+                case 214: // Top by QTY day
+                case 311: // Hourly report
+                case 314: // Top by AMT day
+                case 414: // Item by time day
+                case 514: // Time by item day
+                case 1014: // Item by name day report
+                case 1025://table by time daily
+                case 2014: // Item by WGR day
+                case 3014: // Item by group day
+                    retString = getHeadText(reportNo) + start.ToString(" dd.MMMM yyyy");
+                    if (start.Date != end.Date)
+                    {
+                        retString += end.ToString(" - dd.MMMM yyyy");
+                    }
+                    break;
+
+                case 111: // Month with item - Financial
+                case 112: // Month with function
+                case 114: // Item sold month report
+                case 115: //department
+                case 117: //clerk
+                case 125: //table
+                case 1114: // Item by name month
+                case 1125://table by time monthly
+                case 211: // Net sales
+                case 215: //department
+                case 216: //group
+                case 1214: // Top by QTY month
+                case 1314: // Top by AMT month
+                case 1414: // Item by time month
+                case 1514: // Time by item month
+                case 2114: // Item by WGR Month
+                case 3114: // Item by group month
+                    retString = getHeadText(reportNo) + start.ToString(" MMMM yyyy");
+                    break;
+
+                default:
+                    retString = "";
+                    break;
+            }
+            
+
+            return retString;
+        }
+
+
+
+    }
+}

@@ -1,0 +1,297 @@
+namespace CloudReporter.ReportBoxes
+{
+    using System;
+    using System.Drawing;
+    using System.Windows.Forms;
+    using System.Windows.Forms.DataVisualization.Charting;
+
+    /// <summary>
+    /// Builds the content of one report group box. It first adds the host control for the report
+    /// number, then hands the box to the class that reads and shows the data.
+    /// </summary>
+    internal class ReportBox
+    {
+        private GroupBox Box2;
+        private ListView ReportView;
+        private Chart ReportChart;
+        /// <summary>
+        /// The heading uses start as both the start and the end date. Report numbers found in
+        /// neither switch get only the heading.
+        /// </summary>
+        public void Create(GroupBox WinForm,int reportNo, DateTime start)
+        {
+            this.Box2 = WinForm;
+
+            this.Box2.Text = BoxText.getHeadDateText(reportNo, start, start);
+            // This switch picks the host control. It must run before the second switch, because
+            // the filler classes take Controls[0] of the group box as their view.
+            switch (reportNo)
+            {
+                case 11:
+                case 12:
+                case 14:
+                case 15:
+                case 16:
+                case 17:
+                case 25:
+                case 64:
+                case 111:
+                case 112:
+                case 114:
+                case 115:
+                case 116:
+                case 117:
+                case 125:
+                case 214:
+                case 311:
+                case 314:
+                case 414:
+                case 514:
+                case 1014:
+                case 1025:
+                case 1114:
+                case 1125:
+                case 1214:
+                case 1314:
+                case 1414:
+                case 1514:
+                case 2014:
+                case 2114:
+                case 3014:
+                case 3114:
+                    {
+                        this.ReportView = new ListView();
+                        // The view sits 15 pixels down, below the group box caption, and is 3 and
+                        // 21 pixels smaller than the box: a 400 by 300 box gives 397 by 279.
+                        // Anchoring to all sides keeps it sized with the box, which the resize
+                        // handlers rely on.
+                        this.ReportView.Location = new Point(0x00, 0x0f);
+                        this.ReportView.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+                        this.ReportView.Size = new Size(Box2.Width-3,Box2.Height-21);
+                        // The selection stays visible when the view loses focus, and one full row
+                        // is selected at a time.
+                        this.ReportView.HideSelection = false;
+                        this.ReportView.GridLines = true;
+                        this.ReportView.MultiSelect = false;
+                        this.ReportView.FullRowSelect = true;
+                        this.ReportView.View = View.Details;
+                        this.ReportView.Font = new Font("Arial", 12, FontStyle.Regular);
+                        Box2.Controls.Add(ReportView);
+                    }
+                    break;
+                // Report 211 uses a column chart with a single "Umsatz" series in its own chart
+                // area.
+                case 211:
+                    {
+                        this.ReportChart = new Chart();
+                        this.ReportChart.Location = new Point(0x00, 0x0f);
+                        this.ReportChart.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+                        this.ReportChart.Size = new Size(Box2.Width - 3, Box2.Height - 21);
+                        Series series = new Series("Umsatz");
+                        series.ChartType = SeriesChartType.Column;
+                        this.ReportChart.Series.Add(series);
+                        ChartArea ca = this.ReportChart.ChartAreas.Add(this.ReportChart.ChartAreas.NextUniqueName());
+                        series.ChartArea = ca.Name;
+                        Legend legend = new Legend("Umsatz");
+                        this.ReportChart.Legends.Add(legend);
+                        Box2.Controls.Add(this.ReportChart);
+                    }
+                    break;
+                // Reports 215 and 216 use a pie chart with a table legend docked on the right.
+                case 215:
+                case 216:
+                    {
+                        this.ReportChart = new Chart();
+                        this.ReportChart.Location = new Point(0x00, 0x0f);
+                        this.ReportChart.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+                        this.ReportChart.Size = new Size(Box2.Width - 3, Box2.Height - 21);
+                        Series series = new Series("Quantity");
+                        series.ChartType = SeriesChartType.Pie;
+                        this.ReportChart.Series.Add(series);
+                        ChartArea ca = this.ReportChart.ChartAreas.Add(this.ReportChart.ChartAreas.NextUniqueName());
+                        series.ChartArea = ca.Name;
+                        Legend legend = new Legend("Quantity");
+                        this.ReportChart.Legends.Add(legend);
+                        this.ReportChart.Legends[0].LegendStyle = LegendStyle.Table;
+                        this.ReportChart.Legends[0].Docking = Docking.Right;
+                        this.ReportChart.Legends[0].Alignment = StringAlignment.Center;
+                        this.ReportChart.Legends[0].Title = "by Quantity";
+                        this.ReportChart.Legends[0].BorderColor = Color.Black ;
+                        Box2.Controls.Add(this.ReportChart);
+                    }
+                    break;
+            }
+            // Hands the group box to the class for this report number, which fills the control
+            // added above.
+            switch (reportNo)
+            {
+                case 11:
+                case 111:
+                case 311:
+                    {
+                        FinancialReport.FinancialWin finWin = new FinancialReport.FinancialWin();
+                        finWin.Create(Box2,reportNo);
+                    }
+                    break;
+                case 12:
+                case 17:
+                case 112:
+                case 117:
+                    {
+                        FunctionWin funWin = new FunctionWin();
+                        funWin.Create(Box2,reportNo);
+                    }
+                    break;
+                case 14:
+                case 15:
+                case 16:
+                case 114:
+                case 115:
+                case 116:
+                case 214:
+                case 314:
+                case 414:
+                case 514:
+                case 1014:
+                case 1114:
+                case 1214:
+                case 1314:
+                case 1414:
+                case 1514:
+                case 2014:
+                case 2114:
+                case 3014:
+                case 3114:
+                    {
+                        ItemWin itemWin = new ItemWin();
+                        itemWin.Create(Box2, reportNo);
+                    }
+                    break;
+                case 25:
+                case 125:
+                case 1025:
+                case 1125:
+                    {
+                        TableWin tableWin = new TableWin();
+                        tableWin.Create(Box2, reportNo);
+                    }
+                    break;
+                case 64:
+                    {
+                        StockWin stockWin = new StockWin();
+                        stockWin.Create(Box2, reportNo);
+                    }
+                    break;
+                case 211:
+                    {
+                        DiagramWin diaWin = new DiagramWin();
+                        diaWin.Create(Box2, reportNo);
+                    }
+                    break;
+                case 215:
+                case 216:
+                    {
+                        DiagramWin diaWin = new ReportBoxes.DiagramWin();
+                        diaWin.Create(Box2, reportNo);
+                    }
+                    break;
+                // These report numbers get neither a control nor any content.
+                case 13:
+                case 113:
+                case 212:
+                case 213:
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Refresh only replaces content. Create must have run first on this instance, because Box2
+        /// and the host control come from there. New filler instances are made here; for
+        /// FunctionWin and ItemWin the draw handlers stay bound to the instances made in Create.
+        /// </summary>
+        public void Refresh(int reportNo, DateTime start, DateTime end)
+        {
+            // Unlike Create, the heading shows the given start and end dates.
+            this.Box2.Text = BoxText.getHeadDateText(reportNo, start, end);
+            switch (reportNo)
+            {
+                case 11:
+                case 111:
+                case 311:
+                    {
+                        FinancialReport.FinancialWin finWin = new FinancialReport.FinancialWin();
+                        finWin.Refresh(Box2, reportNo);
+                    }
+                    break;
+                case 12:
+                case 17:
+                case 112:
+                case 117:
+                    {
+                        FunctionWin funWin = new FunctionWin();
+                        funWin.Refresh(Box2, reportNo);
+                    }
+                    break;
+                case 14:
+                case 15:
+                case 16:
+                case 114:
+                case 115:
+                case 116:
+                case 214:
+                case 314:
+                case 414:
+                case 514:
+                case 1014:
+                case 1114:
+                case 1214:
+                case 1314:
+                case 1414:
+                case 1514:
+                case 2014:
+                case 2114:
+                case 3014:
+                case 3114:
+                    {
+                        ItemWin itemWin = new ItemWin();
+                        itemWin.Refresh(Box2, reportNo);
+                    }
+                    break;
+                case 25:
+                case 125:
+                case 1025:
+                case 1125:
+                    {
+                        TableWin tableWin = new TableWin();
+                        tableWin.Refresh(Box2, reportNo);
+                    }
+                    break;
+                case 64:
+                    {
+                        StockWin stockWin = new StockWin();
+                        stockWin.Refresh(Box2, reportNo);
+                    }
+                    break;
+                case 211:
+                    {
+                        DiagramWin diaWin = new DiagramWin();
+                        diaWin.Refresh(Box2, reportNo);
+                    }
+                    break;
+                case 215:
+                case 216:
+                    {
+                        DiagramWin diaWin = new ReportBoxes.DiagramWin();
+                        diaWin.Refresh(Box2, reportNo);
+                    }
+                    break;
+                // These report numbers do nothing, as in Create.
+                case 13:
+                case 113:
+                case 212:
+                case 213:
+                    break;
+            }
+        }
+    }
+}
