@@ -33,6 +33,8 @@ namespace CloudReporter
 		public static bool hasLicense = false;
         public static int tillLicenses = 1;
 		public static bool hasDatev = false;
+		public const int INPUT_DIRECTLY = 2;
+		public const int PRINT_PAPER = 1;
 
 
         private static DateTime startDateTime;
@@ -244,7 +246,7 @@ namespace CloudReporter
 					datevToolStripMenuItem.Visible = Main.hasDatev;
 
 					ClientOnline.IsConnected = true;
-					ShopAPIList shopAPIList = new Shops().LoadNewClientShops();
+					new Shops().LoadNewClientShops();
 					if(isAutoRetrivial == 1)
                     {
 						new ClientOnline().GetDailyReport(DateTime.Now);
@@ -912,7 +914,7 @@ namespace CloudReporter
 			if(shopPGM.ShowDialog() == DialogResult.OK)
 			{
                 Shops shopSer = new Shops();
-                ShopAPIList shopAPIList = shopSer.LoadNewClientShops();
+                shopSer.LoadNewClientShops();
                 ShopsMenuItem.DropDownItems.Clear();
                 JournalMenuItem.DropDownItems.Clear();
                 AddShopsToMenuItem();

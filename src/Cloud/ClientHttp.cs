@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Linq;
 using System.Net.Security;
 using System.Security.Cryptography;
 using System.Text;
@@ -13,7 +14,7 @@ using System.Text.Json.Serialization;
 using System.Threading.Tasks;
 using static CloudReporter.Cloud.ClientHttp;
 using static CloudReporter.Views.SignOn;
-using static CloudReporter.Shops;
+using static CloudReporter.Cloud.Shops;
 
 namespace CloudReporter.Cloud
 {

@@ -1,7 +1,7 @@
 using CloudReporter.ReportTools;
 using CloudReporter.Tools;
-using ClientHttp;
-using Shops;
+using static CloudReporter.Cloud.ClientHttp;
+using static CloudReporter.Cloud.Shops;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -15,6 +15,11 @@ namespace CloudReporter.Cloud
     /// </summary>
     class ClientOnline
 	{
+		/// <summary>
+		/// Input modes (main config line 14): onlineCloud reads the registers through the tool.
+		/// </summary>
+		public enum DataInputType { onlineCloud = 2, fiskalSignature = 3 }
+
 		/// <summary>
 		/// Once any run exits with a code from 81 to 89, every later fetch skips the tool. This
 		/// class never sets the flag back to true.

@@ -91,6 +91,7 @@ namespace CloudReporter.Cloud
             public int mainLicenseID { get; set; }
 
             public bool klarCashCH { get; set; }
+            public bool eltaRoCH { get; set; }
             public bool drinkDispencer { get; set; }
             public bool eFT { get; set; }
             public bool gurado { get; set; }

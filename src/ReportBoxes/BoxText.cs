@@ -63,6 +63,50 @@ namespace CloudReporter.ReportBoxes
         public const int StockReport = 64;
 
         /// <summary>
+        /// Report numbers by the column layout ReportPrint prints them in. BOX_Statements and the
+        /// three monthly EUR/USD numbers print no list: ReportPrint skips them, the latter only
+        /// give a spreadsheet. The REP_ITEMS values are the kinds for ExcelHelper.
+        /// </summary>
+        public const int BOX_Statements = 211;
+        public const int BOX_MONTHLY_PAYEDITEMS_EUR = 215;
+        public const int BOX_MONTHLY_RETURNEDITEMS_EUR = 216;
+        public const int BOX_MONTHLY_PAYEDITEMS_USD = 1514;
+        public const int REP_ITEMS_PAYED_IN_EUR = 1;
+        public const int REP_RETURNED_ITEMS_IN_EUR = 2;
+        public const int REP_ITEMS_PAYED_IN_USD = 3;
+        public const int BOX_DAILY_CUMULATE = 11;
+        public const int BOX_MONTHLY_CUMULATE = 111;
+        public const int BOX_MONTHLY_SALESRECEIPT = 311;
+        public const int BOX_STAFF_SELLING = 12;
+        public const int BOX_MONTHLY_CASHERS = 112;
+        public const int BOX_SINGLE_CASHER = 17;
+        public const int BOX_MONTHLY_SINGLE_CASHER = 117;
+        public const int BOX_HALL_PRODUCTS = 14;
+        public const int BOX_MONTHLY_HALLS = 114;
+        public const int BOX_HALL_CASH = 1014;
+        public const int BOX_MONTHLY_PAYPAL_US = 1114;
+        public const int BOX_HALL_BANK = 2014;
+        public const int BOX_MONTHLY_INVOICE = 2114;
+        public const int BOX_STAFF_SCALES = 3014;
+        public const int BOX_MONTHLY_CREDIT_CARD = 3114;
+        public const int BOX_STAFF_DISCRETE = 214;
+        public const int BOX_MONTHLY_SCALES = 1214;
+        public const int BOX_STAFF_PAYPAL_US = 314;
+        public const int BOX_MONTHLY_DISCRETE = 1314;
+        public const int BOX_STAFF_INVOICE = 414;
+        public const int BOX_STAFF_CREDIT_CARD = 1414;
+        public const int BOX_STAFF_SCALES_EXTERN = 514;
+        public const int BOX_STAFF_DISCRETE_EXTERN = 15;
+        public const int BOX_STAFF_PAYPAL_US_EXTERN = 115;
+        public const int BOX_STAFF_INVOICE_EXTERN = 16;
+        public const int BOX_STAFF_CREDIT_CARD_EXTERN = 116;
+        public const int BOX_SINGLE_KIND_ENTRY = 25;
+        public const int BOX_MONTHLY_SINGLE_KIND_ENTRY = 125;
+        public const int BOX_SINGLE_KIND_EXIT = 1025;
+        public const int BOX_MONTHLY_SINGLE_KIND_EXIT = 1125;
+        public const int REP_DAY_RECOVERY = 64;
+
+        /// <summary>
         /// Returns the LangHandler field for the report, fields 26 to 60 in case order. Any other
         /// number returns an empty string, never null.
         /// </summary>

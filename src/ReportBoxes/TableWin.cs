@@ -28,7 +28,7 @@ namespace CloudReporter.ReportBoxes
         {
             FinForm = finForm;
             SalesResponce sd;
-            if (Main.CurDataInput == (int)Main.DataInput.TestData)
+            if (Main.CurDataInput == (int)ClientOnline.DataInputType.onlineCloud)
                 sd = new SalesResponce();
             else
             {
@@ -133,7 +133,7 @@ namespace CloudReporter.ReportBoxes
         {
             FinForm = finForm;
             SalesResponce sd;
-            if (Main.CurDataInput == (int)Main.DataInput.TestData)
+            if (Main.CurDataInput == (int)ClientOnline.DataInputType.onlineCloud)
                 sd = new SalesResponce();
             else
             {

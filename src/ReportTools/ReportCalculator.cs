@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using CloudReporter.Reporter.Tools;
 using CloudReporter.Cloud;
-using CloudReporter.Cloud.Shops;
+using static CloudReporter.Cloud.Shops;
 using System.IO;
-using CloudReporter.Cloud.ClientHttp;
-using CloudReporter.ReportSerialiser;
+using static CloudReporter.Cloud.ClientHttp;
 
 namespace CloudReporter.ReportTools
 {

@@ -1,0 +1,11 @@
+namespace CloudReporter.Views
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Windows.Forms;
+
+    public class DatevLogView : Form
+    {
+
+    }
+}
