@@ -1,6 +1,7 @@
 namespace CloudReporter.Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.Linq;
     using System.Windows.Forms;
     using CloudReporter.Tools;
@@ -32,6 +33,61 @@ namespace CloudReporter.Tests
                 {
                     main.Dispose();
                     signOn.Dispose();
+                }
+            }
+        }
+
+        [Fact]
+        public void DashboardSettingsChangeBoxesAndLanguageAndAreSaved()
+        {
+            using (new ProgramFolder())
+            {
+                Main main = new Main();
+                try
+                {
+                    Ui.WhenShown<Configuration>(config =>
+                    {
+                        Ui.Field<ComboBox>(config, "languageBox").SelectedIndex = 1;
+                        Ui.Field<ComboBox>(config, "reportBox1").SelectedIndex = 6;
+                        Ui.Call(config, "OKButton_Click");
+                    });
+                    Ui.Call(main, "dashboardToolStripMenuItem_Click");
+
+                    List<string> saved = FileHandler.ReadConfigFile();
+                    Assert.Equal("1", saved[0]);
+                    Assert.StartsWith("14,", saved[1]);
+                    Assert.Equal("Konfiguration", Ui.Field<ToolStripMenuItem>(main, "konfigurationToolStripMenuItem").Text);
+                    Assert.StartsWith("Artikelbericht Tag", Ui.Field<GroupBox>(main, "Box1").Controls[0].Text + Ui.Field<GroupBox>(main, "Box1").Text);
+                }
+                finally
+                {
+                    main.Dispose();
+                }
+            }
+        }
+
+        [Fact]
+        public void DatumSetsTheDateRange()
+        {
+            using (new ProgramFolder())
+            {
+                Main main = new Main();
+                try
+                {
+                    Ui.WhenShown<DateSelect>(select =>
+                    {
+                        Ui.Field<MonthCalendar>(select, "monthCalendar").SelectionRange = new SelectionRange(new DateTime(2026, 12, 1), new DateTime(2026, 12, 5));
+                        Ui.Call(select, "OKButton_Click");
+                    });
+                    Ui.Call(main, "Datum_Click");
+
+                    Assert.Equal(new DateTime(2026, 12, 1), Main.GetStartTime());
+                    Assert.Equal(new DateTime(2026, 12, 5), Main.GetEndTime());
+                    Assert.Contains(" - ", Ui.Field<Label>(main, "DateLabel").Text);
+                }
+                finally
+                {
+                    main.Dispose();
                 }
             }
         }
