@@ -399,13 +399,14 @@ namespace CloudReporter.FinancialReport
             // Stripes follow the item position: odd indexes get F5F5F5 grey and even ones white,
             // so inserted hour and title rows shift the pattern.
             e.DrawDefault = true;
+            // The colour is set only when it changes: Mono redraws the item on every assignment.
             if ((e.ItemIndex % 2) == 1)
             {
-                e.Item.BackColor = Color.FromArgb(0xF5, 0xF5, 0xF5);
+                if (e.Item.BackColor != Color.FromArgb(0xF5, 0xF5, 0xF5)) e.Item.BackColor = Color.FromArgb(0xF5, 0xF5, 0xF5);
             }
             else
             {
-                e.Item.BackColor = Color.FromArgb(0xff, 0xff, 0xff);
+                if (e.Item.BackColor != Color.FromArgb(0xff, 0xff, 0xff)) e.Item.BackColor = Color.FromArgb(0xff, 0xff, 0xff);
             }
             e.Item.UseItemStyleForSubItems = true;
         }

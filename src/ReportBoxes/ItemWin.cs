@@ -315,13 +315,14 @@ namespace CloudReporter.ReportBoxes
         private void listView_DrawItem(object sender, DrawListViewItemEventArgs e)
         {
             e.DrawDefault = true;
+            // The colour is set only when it changes: Mono redraws the item on every assignment.
             if (e.ItemIndex % 2 == 1)
             {
-                e.Item.BackColor = Color.FromArgb(245, 245, 245);
+                if (e.Item.BackColor != Color.FromArgb(245, 245, 245)) e.Item.BackColor = Color.FromArgb(245, 245, 245);
             }
             else
             {
-                e.Item.BackColor = Color.FromArgb(255, 255, 255);
+                if (e.Item.BackColor != Color.FromArgb(255, 255, 255)) e.Item.BackColor = Color.FromArgb(255, 255, 255);
             }
             e.Item.UseItemStyleForSubItems = true;
         }
