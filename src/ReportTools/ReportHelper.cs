@@ -686,7 +686,7 @@ namespace CloudReporter.ReportTools
         /// </summary>
         private void AddFinReport(Cloud.Shops.Shop shop)
         {
-            String CurrentFinFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\Temp\\7000001.KRF ";
+            String CurrentFinFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\Temp\\7000001.KRF";
             String FinReportFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\FinReport.TXT";
             List<TillFinReport> FinRepAr = new List<TillFinReport>();
             List<String> line = new List<String>();
@@ -754,7 +754,7 @@ namespace CloudReporter.ReportTools
         /// </summary>
         private void AddFreeReport(Cloud.Shops.Shop shop)
         {
-            String CurrentFreeFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\Temp\\7000002.KRF ";
+            String CurrentFreeFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\Temp\\7000002.KRF";
             String FreeReportFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\FreeReport.TXT";
             List<TillFreeReport> FreeRepAr = new List<TillFreeReport>();
             List<String> line = new List<String>();
@@ -822,7 +822,7 @@ namespace CloudReporter.ReportTools
         /// </summary>
         private void AddItemReport(Cloud.Shops.Shop shop)
         {
-            String CurrentItemFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\Temp\\7000004.KRF ";
+            String CurrentItemFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\Temp\\7000004.KRF";
             String ItemReportFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\ItemReport.TXT";
             List<TillItemReport> ItemAr = new List<TillItemReport>();
             List<String> line = new List<String>();
@@ -900,7 +900,7 @@ namespace CloudReporter.ReportTools
         /// </summary>
         private void AddDepartmentReport(Cloud.Shops.Shop shop)
         {
-            String CurrentItemFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\Temp\\7000005.KRF ";
+            String CurrentItemFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\Temp\\7000005.KRF";
             String ItemReportFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\DeptReport.TXT";
             List<TillItemReport> ItemAr = new List<TillItemReport>();
             List<String> line = new List<String>();
@@ -972,7 +972,7 @@ namespace CloudReporter.ReportTools
         /// </summary>
         private void AddGroupReport(Cloud.Shops.Shop shop)
         {
-            String CurrentItemFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\Temp\\7000006.KRF ";
+            String CurrentItemFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\Temp\\7000006.KRF";
             String ItemReportFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\GroupReport.TXT";
             List<TillItemReport> ItemAr = new List<TillItemReport>();
             List<String> line = new List<String>();
@@ -1042,7 +1042,7 @@ namespace CloudReporter.ReportTools
         /// </summary>
         private void AddClerkReport(Cloud.Shops.Shop shop)
         {
-            String CurrentClerkFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\Temp\\7000007.KRF ";
+            String CurrentClerkFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\Temp\\7000007.KRF";
             String ClerkReportFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\ClerkReport.TXT";
             List<TillClerkReport> ClerkAr = new List<TillClerkReport>();
             List<String> line = new List<String>();
@@ -1240,7 +1240,7 @@ namespace CloudReporter.ReportTools
                     if (txtline.StartsWith("-<#9000005"))
                         filename = "Warengruppen.KRF";
                     if (txtline.StartsWith("-<#9000006"))
-                        filename = "Gruppen.KRF";
+                        filename = "Hauptgruppen.KRF";
                     if (txtline.StartsWith("-<#9000017"))
                         filename = "Bediener Gesamt.KRF";
 
