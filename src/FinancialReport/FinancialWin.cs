@@ -156,8 +156,8 @@ namespace CloudReporter.FinancialReport
                             decimal amount = 0M;
                             try
                             {
-                                // On hourly lines the amount comes from the fifth field.
-                                amount = decimal.Parse(fields[4], System.Globalization.CultureInfo.InvariantCulture);
+                                // On hourly lines (time;name;qty;amount) the quantity is the third field.
+                                amount = decimal.Parse(fields[2], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             catch (Exception ex)
                             {
@@ -278,7 +278,7 @@ namespace CloudReporter.FinancialReport
                             decimal amount = 0M;
                             try
                             {
-                                amount = decimal.Parse(fields[4], System.Globalization.CultureInfo.InvariantCulture);
+                                amount = decimal.Parse(fields[2], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             catch (Exception ex)
                             {

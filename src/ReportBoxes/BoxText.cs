@@ -198,6 +198,7 @@ namespace CloudReporter.ReportBoxes
                 case 112: // Month with function
                 case 114: // Item sold month report
                 case 115: //department
+                case 116: //group
                 case 117: //clerk
                 case 125: //table
                 case 1114: // Item by name month
@@ -263,6 +264,7 @@ namespace CloudReporter.ReportBoxes
                 case 112: // Month with function
                 case 114: // Item sold month report
                 case 115: //department
+                case 116: //group
                 case 117: //clerk
                 case 125: //table
                 case 1114: // Item by name month
