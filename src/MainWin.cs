@@ -286,6 +286,7 @@ namespace CloudReporter
 				// close wait form
 				try
 				{
+					SpinWait.SpinUntil(() => Application.OpenForms["WaitForm"] != null, 10000); // the wait form may not have appeared yet
 					WaitForm waitForm = (WaitForm)Application.OpenForms["WaitForm"];
 					waitForm.Invoke(new ThreadStart(() => waitForm.Close()));
 				}
@@ -659,6 +660,7 @@ namespace CloudReporter
 					// The wait form is closed before the result is checked. A failed response
 					// opens nothing.
 					ClientHttp.SalesResponce salesResponce = new ClientHttp().GetCloudJMem(20, dateSelect.startdt, MainShop);
+					SpinWait.SpinUntil(() => Application.OpenForms["WaitForm"] != null, 10000); // the wait form may not have appeared yet
 					WaitForm waitForm = (WaitForm)Application.OpenForms["WaitForm"];
 					waitForm.Invoke(new ThreadStart(() => waitForm.Close()));
 					if (salesResponce.Success)
@@ -705,6 +707,7 @@ namespace CloudReporter
 			}
 			var end = DateTime.Now - start;
 			Time.Text = ((int)end.TotalMilliseconds).ToString() + "ms"; // set the trading time back to UI
+			SpinWait.SpinUntil(() => Application.OpenForms["WaitForm"] != null, 10000); // the wait form may not have appeared yet
 			WaitForm waitForm = (WaitForm)Application.OpenForms["WaitForm"];
 			waitForm.Invoke(new ThreadStart(() => waitForm.Close()));
 		}
