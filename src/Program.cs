@@ -10,7 +10,9 @@ namespace CloudReporter
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new Views.SignOn());
+            // With auto sign-on (line 15) in a cloud input mode, Main signs on itself and opens first.
+            System.Collections.Generic.List<string> config = Tools.FileHandler.ReadConfigFile();
+            Application.Run(config[15] == "1" && config[14] != "2" ? (Form)new Main() : new Views.SignOn());
         }
     }
 }
