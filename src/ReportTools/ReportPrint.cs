@@ -565,7 +565,7 @@ namespace CloudReporter.ReportTools
                         {
                             if (ss2 > 0)
                             {
-                                ev.Graphics.DrawString(splitt[0] + "." + ss2.ToString(), printFont, System.Drawing.Brushes.Black, lineCol_4 - count1.Width, yp, new StringFormat());
+                                ev.Graphics.DrawString(splitt[0] + "." + splitt[1], printFont, System.Drawing.Brushes.Black, lineCol_4 - count1.Width, yp, new StringFormat());
                             }
                             else
                             {
@@ -586,7 +586,7 @@ namespace CloudReporter.ReportTools
                         {
                             if (ss2 > 0)
                             {
-                                ev.Graphics.DrawString(splitt[0] + "." + ss2.ToString(), printFont, System.Drawing.Brushes.Black, x + lineCol_3 - count1.Width, yp, new StringFormat());
+                                ev.Graphics.DrawString(splitt[0] + "." + splitt[1], printFont, System.Drawing.Brushes.Black, x + lineCol_3 - count1.Width, yp, new StringFormat());
                             }
                             else
                             {
