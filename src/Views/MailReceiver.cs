@@ -49,6 +49,8 @@ namespace CloudReporter.Views
             cancelButton.Text = "Abbrechen";
             cancelButton.Click += (s, e) => Close();
             Controls.AddRange(new Control[] { toBox, subjectBox, bodyBox, fileList, sendButton, cancelButton });
+            // Opened from the menu of the maximized main window, it would stay behind it.
+            Shown += (s, e) => Activate();
         }
 
         private void sendButton_Click(object sender, EventArgs e)
