@@ -1124,7 +1124,7 @@ namespace CloudReporter
                             do
                             {
                                 string responce = await new ClientHttp().GetDsFinVKFileInfo(startdt.ToString("yyyyMM"));
-                                if (responce != null)
+                                if (!String.IsNullOrEmpty(responce))
                                 {
                                     DSFinKDashboard.DsfinResponce dsfinResponce = JsonSerializer.Deserialize<DSFinKDashboard.DsfinResponce>(responce);
                                     dsfinprotocols.AddRange(dsfinResponce.InfoData);
