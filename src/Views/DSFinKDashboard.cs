@@ -65,7 +65,13 @@ namespace CloudReporter.Views
         private async void MonthPicker_ValueChanged(object sender, EventArgs e)
         {
             // The service answers "" when it has no answer for the month; the list then stays empty.
-            string responce = await new ClientHttp().GetDsFinVKFileInfo(monthPicker.Value.ToString("yyyyMM"));
+            // An answer for a month that is no longer chosen is dropped.
+            string month = monthPicker.Value.ToString("yyyyMM");
+            string responce = await new ClientHttp().GetDsFinVKFileInfo(month);
+            if (month != monthPicker.Value.ToString("yyyyMM"))
+            {
+                return;
+            }
             recordList.Items.Clear();
             if (String.IsNullOrEmpty(responce))
             {
