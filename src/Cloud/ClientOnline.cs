@@ -197,7 +197,7 @@ namespace CloudReporter.Cloud
 			// Blocks until the tool exits. Only the first stderr line is echoed, and the exit code
 			// is the result.
 			Process proc = new Process();
-			ProcessStartInfo procStartInfo = new ProcessStartInfo("ZalteRex.exe", command);
+			ProcessStartInfo procStartInfo = new ProcessStartInfo("ZalteRex.exe", Path.DirectorySeparatorChar == '/' ? command.Replace('\\', '/') : command);
 			Console.WriteLine(command);
 			procStartInfo.UseShellExecute = false;
 			procStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
@@ -408,8 +408,8 @@ namespace CloudReporter.Cloud
 			info.Add("name");
 			info.Add("description");
 			info.Add("street");
-			info.Add("city");
 			info.Add("postal_code");
+			info.Add("city");
 			info.Add("DE");
 			info.Add("   ");
 			info.Add("   ");

@@ -18,6 +18,21 @@ namespace CloudReporter.Cloud
 
 		private string Client_id = "<CLIENT_ID>";
 		private string Client_secret = "<CLIENT_SECRET>";
+
+		/// <summary>
+		/// Token endpoint and archive tenants address: lines 0 and 1 of Config\Datev.URL, or the
+		/// written addresses when that file is absent.
+		/// </summary>
+		public static List<string> ServiceUrls()
+		{
+			List<string> urls = new FileHandler().GetConfigFile("Datev.URL");
+			if (urls == null || urls.Count < 2)
+			{
+				urls = new List<string> { "https://api.datev.de/token", "https://api.datev-business.de/karo/api/cash-register/v1/tenants/" };
+			}
+			return urls;
+		}
+
 		/// <summary>
 		/// Reads Datev.cfg by position: 0 register serial, 11 serial, 12 model, 13 manufacturer, 14
 		/// name. A file shorter than 15 lines throws.
@@ -94,7 +109,6 @@ namespace CloudReporter.Cloud
 		/// </summary>
 		public async Task<int> cloud_archive_state_load()
 		{
-			string refreshtoken = "<REFRESH_TOKEN>";
 			token curToken = new token();
 			string Dir = Directory.GetCurrentDirectory() + "\\Config\\archivestate.log";
 
@@ -105,7 +119,7 @@ namespace CloudReporter.Cloud
 					line.Trim();
 					curToken = JsonSerializer.Deserialize<token>(line.Trim()); ;
 
-					if (string.IsNullOrEmpty(refreshtoken))
+					if (string.IsNullOrEmpty(curToken.refresh_token))
 					{
 						return 400;
 					}
@@ -124,7 +138,7 @@ namespace CloudReporter.Cloud
 			string urlparams = "grant_type=refresh_token&refresh_token=" + curToken.refresh_token;
 
 			HttpClient client = new HttpClient();
-			HttpRequestMessage message = new HttpRequestMessage(HttpMethod.Post, "https://api.datev.de/token");
+			HttpRequestMessage message = new HttpRequestMessage(HttpMethod.Post, ServiceUrls()[0].Trim());
 			message.Headers.Add("Authorization", IdandSecret);
 			message.Headers.Add("Accept", "application/x-www-form-urlencoded");
 			StringContent body = new StringContent(urlparams, null, "application/x-www-form-urlencoded");
@@ -161,7 +175,7 @@ namespace CloudReporter.Cloud
 			
 
 			token curToken = new token();
-			string Url = "https://api.datev-business.de/karo/api/cash-register/v1/tenants/";
+			string Url = ServiceUrls()[1].Trim();
 			string Service = "/files/import";
 			string Tenantids = Directory.GetCurrentDirectory() + "\\Config\\tenantId.log";
 			string tenantId = string.Empty;
