@@ -1,14 +1,33 @@
 namespace CloudReporter.Tools
 {
+    using System;
+    using System.IO;
+    using System.Linq;
+
+    /// <summary>
+    /// The DATEV log: one dated line per entry in Config\Datev.log under the working folder.
+    /// </summary>
     public static class DatevLogFile
     {
-        public static void CreateLogFileEntry(string entry)
+        public static string LogFilePath
         {
+            get { return Path.Combine(Directory.GetCurrentDirectory(), "Config", "Datev.log"); }
         }
 
+        public static void CreateLogFileEntry(string entry)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(LogFilePath));
+            File.AppendAllText(LogFilePath, DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss") + "  " + entry + Environment.NewLine);
+        }
+
+        /// <summary>
+        /// True when Config\tenantId.log exists and its last line holds a tenant id, as DatevUpload
+        /// reads it.
+        /// </summary>
         public static bool existTenantID()
         {
-            return false;
+            string path = Path.Combine(Directory.GetCurrentDirectory(), "Config", "tenantId.log");
+            return File.Exists(path) && !string.IsNullOrWhiteSpace(File.ReadLines(path).LastOrDefault());
         }
     }
 }
