@@ -22,6 +22,7 @@ namespace CloudReporter.Views
             closeButton.Click += (s, e) => Close();
             Controls.Add(logBox);
             Controls.Add(closeButton);
+            ActiveControl = closeButton;
             logBox.Text = File.Exists(DatevLogFile.LogFilePath) ? File.ReadAllText(DatevLogFile.LogFilePath) : string.Empty;
         }
     }
