@@ -408,8 +408,8 @@ namespace CloudReporter.Cloud
 			info.Add("name");
 			info.Add("description");
 			info.Add("street");
-			info.Add("city");
 			info.Add("postal_code");
+			info.Add("city");
 			info.Add("DE");
 			info.Add("   ");
 			info.Add("   ");
