@@ -1135,6 +1135,7 @@ namespace CloudReporter
                                 int actMonth = startdt.Month;
                                 for (int day = 1; day <= 31; day++)
                                 {
+                                    if (startdt.Ticks > enddtTicks) break;
                                     long daytick = startdt.ToFileTime();
                                     // Only an entry whose CurTime equals the FILETIME of startdt,
                                     // time of day included, counts as that day. An entry stamped

@@ -52,7 +52,7 @@ namespace CloudReporter.Tests
             using (Fiscal fiscal = new Fiscal(true))
             {
                 fiscal.AddFiscalDay(1, 1, "20261130");
-                fiscal.AddFiscalDay(1, 1, "20261215");
+                fiscal.AddFiscalDay(1, 1, "20261213");
                 string target = Path.Combine(fiscal.Folder.Path, "Export");
                 Directory.CreateDirectory(target);
 
