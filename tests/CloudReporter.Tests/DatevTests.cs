@@ -2,7 +2,6 @@ namespace CloudReporter.Tests
 {
     using System;
     using System.Collections.Generic;
-    using System.Diagnostics;
     using System.IO;
     using System.Linq;
     using System.Threading;
@@ -220,13 +219,7 @@ namespace CloudReporter.Tests
 
         private static Main StartMain(ProgramFolder folder, out SignOn signOn)
         {
-            string bin = Path.Combine(CloudStandIn.RepoRoot(), "stubs", "ZalteRex", "bin", "Debug", "net48");
-            foreach (string file in new[] { "ZalteRex.exe", "ZalteRex.exe.config" })
-            {
-                File.Copy(Path.Combine(bin, file), Path.Combine(folder.Path, file));
-            }
-            Process.Start("chmod", "+x \"" + Path.Combine(folder.Path, "ZalteRex.exe") + "\"").WaitForExit();
-            Environment.SetEnvironmentVariable("ZALTEREX_DATA", Path.Combine(CloudStandIn.RepoRoot(), "stubs", "ZalteRex", "registers"));
+            register = new RegisterStandIn(folder.Path, Path.Combine(CloudStandIn.RepoRoot(), "stubs", "ZalteRex", "registers"));
             File.WriteAllText(Path.Combine(folder.Path, "Config", "Tills.CFG"), "1:Kasse 1:192.0.2.10:DE:4711" + Environment.NewLine);
             List<string> cfg = FileHandler.ReadConfigFile();
             cfg[14] = ((int)ClientOnline.DataInputType.onlineCloud).ToString();
@@ -237,11 +230,13 @@ namespace CloudReporter.Tests
             return Application.OpenForms.OfType<Main>().Single();
         }
 
+        private static RegisterStandIn register;
+
         private static void Stop(Main main, SignOn signOn)
         {
             main.Dispose();
             signOn.Dispose();
-            Environment.SetEnvironmentVariable("ZALTEREX_DATA", null);
+            register.Dispose();
         }
 
         /// <summary>

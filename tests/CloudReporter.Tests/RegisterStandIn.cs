@@ -12,7 +12,7 @@ namespace CloudReporter.Tests
     {
         private readonly string previous = Environment.GetEnvironmentVariable("ZALTEREX_DATA");
 
-        public RegisterStandIn(string programFolder)
+        public RegisterStandIn(string programFolder, string data = null)
         {
             string bin = Path.Combine(CloudStandIn.RepoRoot(), "stubs", "ZalteRex", "bin", "Debug", "net48");
             foreach (string name in new[] { "ZalteRex.exe", "ZalteRex.exe.config" })
@@ -21,7 +21,7 @@ namespace CloudReporter.Tests
             }
             // Mono starts the tool only with the executable bit set.
             Process.Start("/bin/chmod", "+x \"" + Path.Combine(programFolder, "ZalteRex.exe") + "\"").WaitForExit();
-            Data = Path.Combine(programFolder, "registers");
+            Data = data ?? Path.Combine(programFolder, "registers");
             Environment.SetEnvironmentVariable("ZALTEREX_DATA", Data);
         }
 
