@@ -241,15 +241,30 @@ namespace CloudReporter.Tests
 
         /// <summary>
         /// Saves the register's info as Datev.cfg, runs "Mit DATEV verbinden" and closes the result
-        /// message its worker thread shows.
+        /// message its worker thread shows. This thread pumps only until the driver form is closed:
+        /// Mono's X11 layer crashes when two threads run message loops at once.
         /// </summary>
         private static void Connect(Main main)
         {
             new FileHandler().SetConfigFile("Datev.cfg", new ClientOnline().GetDatevECRInfo());
             Ui.Call(main, "authorisationToolStripMenuItem_Click");
+            MeinFiscalHandler driver = Application.OpenForms.OfType<MeinFiscalHandler>().Single();
+            Pump(() => driver.IsDisposed);
             Form box = null;
-            Pump(() => (box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Mit DATEV verbinden")) != null);
+            SpinWait.SpinUntil(() => (box = MessageForm()) != null, 30000);
             box.Invoke(new MethodInvoker(box.Close));
+        }
+
+        private static Form MessageForm()
+        {
+            try
+            {
+                return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Mit DATEV verbinden");
+            }
+            catch (InvalidOperationException)
+            {
+                return null;
+            }
         }
 
         private static void Pump(Func<bool> done)
