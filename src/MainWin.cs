@@ -985,8 +985,8 @@ namespace CloudReporter
 		}
 
 		/// <summary>
-		/// The driver runs on a worker thread so the handler form stays responsive; its Close is
-		/// marshalled to the UI thread.
+		/// The driver runs on a worker thread so the handler form stays responsive; its Close and
+		/// the result message are marshalled to the UI thread (Mono crashes on a second UI loop).
 		/// </summary>
 		public Thread StartThread(MeinFiscalHandler meinFiscalHandler)
 		{
@@ -1018,12 +1018,12 @@ namespace CloudReporter
                 }
                 DatevLogFile.CreateLogFileEntry(new DatevErrMsg().GetDatevErrorMsg(iret));
 				string strErrMsg = new DatevErrMsg().GetDatevErrorMsg(iret);
-				MessageBox.Show(strErrMsg, "Mit DATEV verbinden", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				this.Invoke(new MethodInvoker(() => MessageBox.Show(strErrMsg, "Mit DATEV verbinden", MessageBoxButtons.OK, MessageBoxIcon.Error)));
 			}
 			else
 			{
 				DatevLogFile.CreateLogFileEntry("Die Kasse wurde erfolgreich mit dem Kassenarchiv online verbunden");
-				MessageBox.Show("Die Kasse wurde erfolgreich mit dem Kassenarchiv online verbunden.", "Mit DATEV verbinden", MessageBoxButtons.OK, MessageBoxIcon.Information);
+				this.Invoke(new MethodInvoker(() => MessageBox.Show("Die Kasse wurde erfolgreich mit dem Kassenarchiv online verbunden.", "Mit DATEV verbinden", MessageBoxButtons.OK, MessageBoxIcon.Information)));
 			}
 		}
 

@@ -241,30 +241,26 @@ namespace CloudReporter.Tests
 
         /// <summary>
         /// Saves the register's info as Datev.cfg, runs "Mit DATEV verbinden" and closes the result
-        /// message its worker thread shows. This thread pumps only until the driver form is closed:
-        /// Mono's X11 layer crashes when two threads run message loops at once.
+        /// message once it shows.
         /// </summary>
         private static void Connect(Main main)
         {
             new FileHandler().SetConfigFile("Datev.cfg", new ClientOnline().GetDatevECRInfo());
+            bool closed = false;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Mit DATEV verbinden");
+                if (box != null)
+                {
+                    timer.Stop();
+                    box.Close();
+                    closed = true;
+                }
+            };
+            timer.Start();
             Ui.Call(main, "authorisationToolStripMenuItem_Click");
-            MeinFiscalHandler driver = Application.OpenForms.OfType<MeinFiscalHandler>().Single();
-            Pump(() => driver.IsDisposed);
-            Form box = null;
-            SpinWait.SpinUntil(() => (box = MessageForm()) != null, 30000);
-            box.Invoke(new MethodInvoker(box.Close));
-        }
-
-        private static Form MessageForm()
-        {
-            try
-            {
-                return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Mit DATEV verbinden");
-            }
-            catch (InvalidOperationException)
-            {
-                return null;
-            }
+            Pump(() => closed);
         }
 
         private static void Pump(Func<bool> done)
