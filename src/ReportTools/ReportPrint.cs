@@ -310,6 +310,10 @@ namespace CloudReporter.ReportTools
         /// </summary>
         void pd_PrintPage(object sender, PrintPageEventArgs ev)
         {
+            // Mono's print graphics place text without the page unit scale (1 unit = 1 point) but
+            // lines with it, so the right columns fell off the page. Printing in points with the
+            // hundredths-of-an-inch scale as world transform puts both in place (fonts at 72 %).
+            if (Type.GetType("Mono.Runtime") != null) { ev.Graphics.PageUnit = GraphicsUnit.Point; ev.Graphics.ResetTransform(); ev.Graphics.ScaleTransform(0.72f, 0.72f); }
             int heads = 0;
             int lines = 0;
             int rec_len = 250;

@@ -183,6 +183,8 @@ namespace CloudReporter.Tests
                     Assert.Contains("Kaese lose", text);
                     // Sold quantity 1.05 - 1 keeps its leading zero decimal (was printed as 0.500).
                     Assert.Contains("0.0500", text);
+                    // The right-hand amount column stays on the page.
+                    Assert.Contains("12.05", text);
                     Assert.Equal(new[] { "MailReport.pdf" }, Ui.Field<ListBox>(mail, "fileList").Items.Cast<string>());
                 }
                 finally
