@@ -1,6 +1,7 @@
 namespace CloudReporter.Tools
 {
     using System;
+    using System.Collections.Generic;
     using System.IO;
     using System.Linq;
 
@@ -26,8 +27,8 @@ namespace CloudReporter.Tools
         /// </summary>
         public static bool existTenantID()
         {
-            string path = Path.Combine(Directory.GetCurrentDirectory(), "Config", "tenantId.log");
-            return File.Exists(path) && !string.IsNullOrWhiteSpace(File.ReadLines(path).LastOrDefault());
+            List<string> lines = new FileHandler().GetConfigFile("tenantId.log");
+            return lines != null && !string.IsNullOrWhiteSpace(lines.LastOrDefault());
         }
     }
 }
