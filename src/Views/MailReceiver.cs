@@ -78,7 +78,15 @@ namespace CloudReporter.Views
                     {
                         client.Credentials = new NetworkCredential(data.User, data.Password);
                     }
-                    client.Send(message);
+                    try
+                    {
+                        client.Send(message);
+                    }
+                    finally
+                    {
+                        // Mono's MailMessage.Dispose leaves the attachment files open
+                        foreach (Attachment attachment in message.Attachments) attachment.Dispose();
+                    }
                 }
                 Close();
             }

@@ -289,20 +289,24 @@ namespace CloudReporter.Tests
                 try
                 {
                     System.Threading.Thread.Sleep(1500);
-                    mail = RunMailItem(main, "Mail");
-                    Ui.Field<TextBox>(mail, "toBox").Text = "chef@example.com";
-                    Ui.Call(mail, "sendButton_Click");
-                    Assert.True(mail.IsDisposed);
-
-                    StringBuilder received = new StringBuilder();
-                    string line;
-                    while ((line = smtp.StandardOutput.ReadLine()) != null && !line.Contains("END MESSAGE"))
+                    // The second mail writes the workbook again, so the first must have let go of it.
+                    for (int round = 0; round < 2; round++)
                     {
-                        received.AppendLine(line);
+                        mail = RunMailItem(main, "Mail");
+                        Ui.Field<TextBox>(mail, "toBox").Text = "chef@example.com";
+                        Ui.Call(mail, "sendButton_Click");
+                        Assert.True(mail.IsDisposed);
+
+                        StringBuilder received = new StringBuilder();
+                        string line;
+                        while ((line = smtp.StandardOutput.ReadLine()) != null && !line.Contains("END MESSAGE"))
+                        {
+                            received.AppendLine(line);
+                        }
+                        Assert.Contains("To: chef@example.com", received.ToString());
+                        Assert.Contains("MailReport.pdf", received.ToString());
+                        Assert.Contains("Report_14_" + DateTime.Now.ToString("yyyyMMdd") + ".xlsx", received.ToString());
                     }
-                    Assert.Contains("To: chef@example.com", received.ToString());
-                    Assert.Contains("MailReport.pdf", received.ToString());
-                    Assert.Contains("Report_14_" + DateTime.Now.ToString("yyyyMMdd") + ".xlsx", received.ToString());
                 }
                 finally
                 {
