@@ -1137,11 +1137,10 @@ namespace CloudReporter
                                 {
                                     if (startdt.Ticks > enddtTicks) break;
                                     long daytick = startdt.ToFileTime();
-                                    // Only an entry whose CurTime equals the FILETIME of startdt,
-                                    // time of day included, counts as that day. An entry stamped
-                                    // at another time of day is never found.
-                                    DSFinKDashboard.dsfinprotocol Info = dsfinprotocols.FirstOrDefault(acc => acc.CurTime == startdt.ToFileTime());
-                                    if (Info != null)
+                                    // Every entry whose CurTime equals the FILETIME of startdt,
+                                    // time of day included, counts as that day, one per register.
+                                    // An entry stamped at another time of day is never found.
+                                    foreach (DSFinKDashboard.dsfinprotocol Info in dsfinprotocols.Where(acc => acc.CurTime == startdt.ToFileTime()))
                                     {
                                         // Files land under the chosen folder in DSFinV-K\yyyyMMdd
                                         // and are fetched from ShopNo\ECRNo\Fiscal\yyyyMMdd on the
@@ -1170,6 +1169,7 @@ namespace CloudReporter
 
                             try
                             {
+                                SpinWait.SpinUntil(() => Application.OpenForms["WaitForm"] != null, 10000); // the wait form may not have appeared yet
                                 WaitForm waitForm = (WaitForm)Application.OpenForms["WaitForm"];
                                 waitForm.Invoke(new ThreadStart(() => waitForm.Close()));
                             }

@@ -3,14 +3,13 @@ namespace CloudReporter.Views
     using System;
     using System.Collections.Generic;
     using System.Drawing;
-    using System.IO;
     using System.Text.Json;
     using System.Windows.Forms;
     using CloudReporter.Cloud;
 
     /// <summary>
     /// Dashboard → DSFinV-K → Übersicht: the fiscal day records of a month per shop and register,
-    /// as the cloud holds them, and the download of a chosen day's DSFinV-K and TAR files.
+    /// as the cloud holds them.
     /// </summary>
     public class DSFinKDashboard : Form
     {
@@ -54,10 +53,8 @@ namespace CloudReporter.Views
             recordList.Columns.Add("Kasse", 60);
             recordList.Columns.Add("DSFinV-K Datei", 270);
             recordList.Columns.Add("TAR Datei", 270);
-            Button downloadButton = new Button { Text = "Herunterladen", Bounds = new Rectangle(560, 380, 110, 28), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
-            downloadButton.Click += DownloadButton_Click;
             Button closeButton = new Button { Text = "Schließen", DialogResult = DialogResult.Cancel, Bounds = new Rectangle(678, 380, 90, 28), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
-            Controls.AddRange(new Control[] { monthPicker, recordList, downloadButton, closeButton });
+            Controls.AddRange(new Control[] { monthPicker, recordList, closeButton });
             CancelButton = closeButton;
             Load += MonthPicker_ValueChanged;
         }
@@ -65,13 +62,7 @@ namespace CloudReporter.Views
         private async void MonthPicker_ValueChanged(object sender, EventArgs e)
         {
             // The service answers "" when it has no answer for the month; the list then stays empty.
-            // An answer for a month that is no longer chosen is dropped.
-            string month = monthPicker.Value.ToString("yyyyMM");
-            string responce = await new ClientHttp().GetDsFinVKFileInfo(month);
-            if (month != monthPicker.Value.ToString("yyyyMM"))
-            {
-                return;
-            }
+            string responce = await new ClientHttp().GetDsFinVKFileInfo(monthPicker.Value.ToString("yyyyMM"));
             recordList.Items.Clear();
             if (String.IsNullOrEmpty(responce))
             {
@@ -84,42 +75,7 @@ namespace CloudReporter.Views
                 item.SubItems.Add(info.ECRNo.ToString());
                 item.SubItems.Add(info.DSFinFileName);
                 item.SubItems.Add(info.TarFileName);
-                item.Tag = info;
                 recordList.Items.Add(item);
-            }
-        }
-
-        private async void DownloadButton_Click(object sender, EventArgs e)
-        {
-            if (recordList.SelectedItems.Count == 0)
-            {
-                return;
-            }
-            dsfinprotocol info = (dsfinprotocol)recordList.SelectedItems[0].Tag;
-            using (FolderBrowserDialog folderDialog = new FolderBrowserDialog())
-            {
-                if (folderDialog.ShowDialog() != DialogResult.OK)
-                {
-                    return;
-                }
-                // The cloud keeps a day's files under ShopNo\ECRNo\Fiscal\yyyyMMdd, as MainWin fetches them.
-                string loadPath = Path.Combine(info.ShopNo.ToString(), info.ECRNo.ToString(), "Fiscal", DateTime.FromFileTime(info.CurTime).ToString("yyyyMMdd"));
-                bool saved = true;
-                foreach (string name in new[] { info.DSFinFileName, info.TarFileName })
-                {
-                    if (!String.IsNullOrEmpty(name))
-                    {
-                        saved &= await new ClientHttp().DownloadFile(name, loadPath, folderDialog.SelectedPath) != null;
-                    }
-                }
-                if (saved)
-                {
-                    MessageBox.Show("Die Daten wurden erfolgreich gesichert!", "DSFinV-K", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                }
-                else
-                {
-                    MessageBox.Show("Die Daten konnten nicht geladen werden!", "DSFinV-K", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                }
             }
         }
     }

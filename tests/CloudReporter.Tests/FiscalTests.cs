@@ -53,6 +53,7 @@ namespace CloudReporter.Tests
             {
                 fiscal.AddFiscalDay(1, 1, "20261130");
                 fiscal.AddFiscalDay(1, 1, "20261213");
+                fiscal.AddFiscalDay(2, 1, "20261212");
                 string target = Path.Combine(fiscal.Folder.Path, "Export");
                 Directory.CreateDirectory(target);
 
@@ -62,7 +63,7 @@ namespace CloudReporter.Tests
                 fiscal.WaitForMessages(1);
                 Assert.Equal("Datumsauswahl|Das Enddatum muß grüßer sein als das Startdatum!", fiscal.Messages[0]);
 
-                // Times of day in the pickers do not matter; two months, the archive with them.
+                // Times of day in the pickers do not matter; two months, two registers on one day, the archive with them.
                 SelectRange(new DateTime(2026, 11, 28, 15, 30, 0), new DateTime(2026, 12, 12, 9, 0, 0), true);
                 ChooseFolder(target);
                 Ui.Call(fiscal.Main, "dSFinVKDatenEmpfangenToolStripMenuItem_Click");
@@ -77,6 +78,8 @@ namespace CloudReporter.Tests
                     { "DSFinV-K/20261130/TSE_1_1_20261130.tar", Path.Combine(fiscalData, "20261130", "TSE_1_1_20261130.tar") },
                     { "DSFinV-K/20261212/DSFinV-K_1_1_20261212.zip", Path.Combine(fiscalData, "20261212", "DSFinV-K_1_1_20261212.zip") },
                     { "DSFinV-K/20261212/TSE_1_1_20261212.tar", Path.Combine(fiscalData, "20261212", "TSE_1_1_20261212.tar") },
+                    { "DSFinV-K/20261212/DSFinV-K_2_1_20261212.zip", Path.Combine(fiscal.Data, "fiscal", Key, "2", "1", "Fiscal", "20261212", "DSFinV-K_2_1_20261212.zip") },
+                    { "DSFinV-K/20261212/TSE_2_1_20261212.tar", Path.Combine(fiscal.Data, "fiscal", Key, "2", "1", "Fiscal", "20261212", "TSE_2_1_20261212.tar") },
                 };
                 Assert.Equal(expected.Keys.OrderBy(k => k), Relative(target));
                 foreach (var file in expected)
@@ -87,14 +90,12 @@ namespace CloudReporter.Tests
         }
 
         [Fact]
-        public void DsfinvkUebersichtListsTheMonthPerShopAndRegisterAndDownloadsADay()
+        public void DsfinvkUebersichtListsTheMonthPerShopAndRegister()
         {
             using (Fiscal fiscal = new Fiscal(true))
             {
                 fiscal.AddFiscalDay(2, 1, "20261212");
                 fiscal.AddFiscalDay(1, 1, "20261130");
-                string target = Path.Combine(fiscal.Folder.Path, "Tag");
-                Directory.CreateDirectory(target);
                 List<string> rows = null;
 
                 Ui.WhenShown<DSFinKDashboard>(dashboard =>
@@ -103,19 +104,11 @@ namespace CloudReporter.Tests
                     Ui.Field<DateTimePicker>(dashboard, "monthPicker").Value = new DateTime(2026, 12, 1);
                     Pump(() => list.Items.Count == 2);
                     rows = list.Items.Cast<ListViewItem>().Select(i => string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))).ToList();
-                    list.Items[1].Selected = true;
-                    ChooseFolder(target);
-                    Ui.Call(dashboard, "DownloadButton_Click");
-                    fiscal.WaitForMessages(1);
                     dashboard.Close();
                 });
                 Ui.Call(fiscal.Main, "übersichtToolStripMenuItem_Click");
 
                 Assert.Equal(new[] { "12.12.2026|1|1|DSFinV-K_1_1_20261212.zip|TSE_1_1_20261212.tar", "12.12.2026|2|1|DSFinV-K_2_1_20261212.zip|TSE_2_1_20261212.tar" }, rows);
-                Assert.Equal("DSFinV-K|Die Daten wurden erfolgreich gesichert!", fiscal.Messages[0]);
-                Assert.Equal(new[] { "DSFinV-K_2_1_20261212.zip", "TSE_2_1_20261212.tar" }, Relative(target));
-                string day = Path.Combine(fiscal.Data, "fiscal", Key, "2", "1", "Fiscal", "20261212");
-                Assert.Equal(File.ReadAllBytes(Path.Combine(day, "TSE_2_1_20261212.tar")), File.ReadAllBytes(Path.Combine(target, "TSE_2_1_20261212.tar")));
             }
         }
 
