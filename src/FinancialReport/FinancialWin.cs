@@ -133,7 +133,7 @@ namespace CloudReporter.FinancialReport
                     }
                     else if (Main.CurDataInput == 1)
                     {
-                        // Hourly lines need at least five fields. The first groups rows by hour,
+                        // Hourly lines need at least four fields. The first groups rows by hour,
                         // and a new hour adds a row with an empty first column and the hour in the
                         // second.
                         if (currentHour.CompareTo(fields[0]) != 0)
