@@ -25,7 +25,6 @@ namespace CloudReporter.Tools
         private const int CompanyFirst = 3;
         private const int CompanyLines = 8;
         private const int CompanyImage = 11;
-        private const int ConfigCount = 17;
 
         private static string ConfigPath(string name)
         {
@@ -44,16 +43,11 @@ namespace CloudReporter.Tools
         }
 
         /// <summary>
-        /// The main settings, one value a line, padded to the 17 lines the program reads.
+        /// The main settings, one value a line; the shipped file holds the 17 lines the program reads.
         /// </summary>
         public static List<string> ReadConfigFile()
         {
-            List<string> lines = ReadLines(ConfigPath(ConfigName)) ?? new List<string>();
-            while (lines.Count < ConfigCount)
-            {
-                lines.Add(string.Empty);
-            }
-            return lines;
+            return ReadLines(ConfigPath(ConfigName));
         }
 
         public static void WriteConfigFile(List<string> lines)

@@ -100,7 +100,7 @@ namespace CloudReporter.Views
             string name = nameBox.Text.Trim();
             // Empty slots are left out, so the positions follow each other and line 2 stays in step.
             List<int> slots = Enumerable.Range(0, Slots).Where(i => reportBoxes[i].SelectedIndex > 0).ToList();
-            if (name.Length == 0 || name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || slots.Count == 0)
+            if (name.Length == 0 || slots.Count == 0)
             {
                 MessageBox.Show("Bitte einen Namen und mindestens einen Report wählen.", Text);
                 return;

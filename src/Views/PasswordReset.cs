@@ -1,17 +1,13 @@
 namespace CloudReporter.Views
 {
     using System;
-    using System.Collections.Generic;
     using System.Drawing;
-    using System.Security.Cryptography;
-    using System.Text;
     using System.Windows.Forms;
     using CloudReporter.Cloud;
 
     /// <summary>
-    /// Opened from SignOn: changes the cloud password with mail, old and new password. The stored
-    /// hash in Cloud.CFG (index 5) follows when index 4 holds the same mail, so auto sign-on keeps
-    /// working. Closing the form shows SignOn again.
+    /// Opened from SignOn: changes the cloud password with mail, old and new password. SignOn
+    /// stores the new hash on the next sign-on. Closing the form shows SignOn again.
     /// </summary>
     public class PasswordReset : Form
     {
@@ -58,17 +54,6 @@ namespace CloudReporter.Views
             {
                 MessageBox.Show("Invalid E-Mail or Password", "Error during Password Reset", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
-            }
-            Tools.FileHandler fileHandler = new Tools.FileHandler();
-            List<string> list = fileHandler.GetConfigFile("Cloud.CFG");
-            // Same mail and hash encoding as SignOn writes them.
-            if (list != null && list.Count > 5 && list[4] == Convert.ToBase64String(Encoding.ASCII.GetBytes(MailBox.Text)))
-            {
-                using (SHA256 shA256 = SHA256.Create())
-                {
-                    list[5] = Convert.ToBase64String(shA256.ComputeHash(Encoding.ASCII.GetBytes(NewPassword.Text)));
-                }
-                fileHandler.SetConfigFile("Cloud.CFG", list);
             }
             Close();
         }

@@ -17,7 +17,7 @@ namespace CloudReporter.Tests
     using Xunit;
 
     /// <summary>
-    /// Cloud jobs (issue 3) against the cloud service stand-in, on sales records written here:
+    /// Cloud jobs against the cloud service stand-in, on sales records written here:
     /// today Cafe am Markt/Kasse 1 2 x Kaffee 5.00, Bistro Hafen/Kasse 1 1 x Kuchen 3.80 at table 4,
     /// Bistro Hafen/Kasse 2 3 x Kaffee 7.50 and 1 x Wasser 2.40; yesterday Kasse 1 of the Cafe 1 x Kaffee 2.50.
     /// </summary>
@@ -68,11 +68,10 @@ namespace CloudReporter.Tests
         }
 
         [Fact]
-        public void PasswordResetChangesTheAccountAndTheStoredHashAndReturnsToSignOn()
+        public void PasswordResetChangesTheAccountAndReturnsToSignOn()
         {
             using (Cloud cloud = new Cloud(0))
             {
-                new FileHandler().SetConfigFile("Cloud.CFG", new List<string> { " ", " ", " ", " ", Convert.ToBase64String(Encoding.ASCII.GetBytes(Mail)), Hash("demo"), " " });
                 SignOn signOn = cloud.Track(new SignOn());
                 signOn.Show();
                 Ui.Call(signOn, "PasswordReset_Click");
@@ -84,13 +83,11 @@ namespace CloudReporter.Tests
                 Func<string> message = CloseMessageBox();
                 Ui.Call(reset, "ResetButton_Click");
                 Assert.Equal("Error during Password Reset", message());
-                Assert.Equal(Hash("demo"), new FileHandler().GetConfigFile("Cloud.CFG")[5]);
 
                 Ui.Field<TextBox>(reset, "OldPassword").Text = "demo";
                 Ui.Call(reset, "ResetButton_Click");
                 Assert.True(reset.IsDisposed);
                 Assert.True(signOn.Visible);
-                Assert.Equal(Hash("neu"), new FileHandler().GetConfigFile("Cloud.CFG")[5]);
                 Assert.False(new ClientHttp().ClientSignOn(Mail, "demo"));
                 Assert.True(new ClientHttp().ClientSignOn(Mail, "neu"));
             }
