@@ -8,8 +8,8 @@ namespace System.Windows.Forms.DataVisualization.Charting
     using System.Linq;
 
     public enum SeriesChartType { Column, Pie }
-    public enum LegendStyle { Column, Row, Table }
-    public enum Docking { Top, Right, Bottom, Left }
+    public enum LegendStyle { Table }
+    public enum Docking { Right }
 
     public class Chart : Control
     {

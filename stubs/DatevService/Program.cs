@@ -86,7 +86,7 @@ namespace DatevService
             {
                 return TokenGrant(req, out body);
             }
-            if (req.HttpMethod == "GET" && (path == "/tenants" || path == Archive + "/tenants"))
+            if (req.HttpMethod == "GET" && path == Archive + "/tenants")
             {
                 Token token = Bearer(req);
                 if (token == null)
@@ -100,9 +100,7 @@ namespace DatevService
             if (path.StartsWith(Archive + "/tenants/"))
             {
                 string[] rest = path.Substring(Archive.Length + 9).Split('/');
-                bool import = req.HttpMethod == "POST" && rest.Length == 3 && rest[1] == "files" && rest[2] == "import";
-                bool list = req.HttpMethod == "GET" && rest.Length == 2 && rest[1] == "files";
-                if (import || list)
+                if (req.HttpMethod == "POST" && rest.Length == 3 && rest[1] == "files" && rest[2] == "import")
                 {
                     Token token = Bearer(req);
                     if (token == null || !token.tenants.Contains(rest[0]))
@@ -110,7 +108,7 @@ namespace DatevService
                         body = Error("invalid_token");
                         return 401;
                     }
-                    return import ? Import(req, rest[0], out body) : ListFiles(rest[0], out body);
+                    return Import(req, rest[0], out body);
                 }
             }
             body = Error("not_found");
@@ -210,34 +208,6 @@ namespace DatevService
             File.WriteAllBytes(Path.Combine(target, name == "" || name == "metadata.json" ? "file" : name), file.Data);
             File.WriteAllBytes(Path.Combine(target, "metadata.json"), meta.Data);
             body = JsonSerializer.Serialize(new { id = n.ToString() });
-            return 200;
-        }
-
-        private static int ListFiles(string tenant, out string body)
-        {
-            string dir = Path.Combine(dataDir, "files", tenant);
-            var list = new List<object>();
-            foreach (int n in Directory.Exists(dir) ? Numbered(dir).OrderBy(k => k) : Enumerable.Empty<int>())
-            {
-                string target = Path.Combine(dir, n.ToString());
-                string name = Directory.GetFiles(target).Select(Path.GetFileName).FirstOrDefault(f => f != "metadata.json");
-                string documentType = null, dateFrom = null;
-                using (JsonDocument doc = JsonDocument.Parse(File.ReadAllBytes(Path.Combine(target, "metadata.json"))))
-                {
-                    JsonElement e;
-                    if (doc.RootElement.TryGetProperty("document_type", out e))
-                    {
-                        documentType = e.ToString();
-                    }
-                    if (doc.RootElement.TryGetProperty("extensions", out e) && e.ValueKind == JsonValueKind.Object
-                        && e.TryGetProperty("date_from", out e))
-                    {
-                        dateFrom = e.ToString();
-                    }
-                }
-                list.Add(new { id = n.ToString(), name, document_type = documentType, date_from = dateFrom });
-            }
-            body = JsonSerializer.Serialize(list);
             return 200;
         }
 
