@@ -158,6 +158,12 @@ namespace CloudReporter.Tests
                     Assert.Contains("Backwaren|1|3.80", Shown(main, "Box4"));
                     Assert.Contains("Speisen|1|3.80", Shown(main, "Box5"));
                     Assert.Contains("Ben", Shown(main, "Box6"));
+                    Assert.Contains("01;Umsatz;0.0000;0.00;3.0000;8.80", File.ReadAllLines(Day(DateTime.Today, "FinReport.TXT")));
+                    Assert.Contains("1;01;Bar;0.0000;0.00;1.0000;5.00", File.ReadAllLines(Day(DateTime.Today, "FreeReport.TXT")));
+                    foreach (string summary in new[] { "ItemReport.TXT", "DeptReport.TXT", "GroupReport.TXT", "ClerkReport.TXT" })
+                    {
+                        Assert.Equal(2, File.ReadAllLines(Day(DateTime.Today, summary)).Length);
+                    }
 
                     register.WriteSales(Ip, "4711", DateTime.Today, Anna, Ben, AnnaAgain);
                     Ui.Call(main, "RefreshButton_Click");
@@ -186,59 +192,14 @@ namespace CloudReporter.Tests
                     ChooseDay(main, yesterday);
                     Assert.Contains("Umsatz|3|8.80", Shown(main, "Box1"));
                     Assert.Contains("Speisen|1|3.80", Shown(main, "Box5"));
+                    Assert.Contains("01;Umsatz;3.0000;8.80;0.0000;0.00", File.ReadAllLines(Day(yesterday, "FinReport.TXT")));
+                    Assert.Equal(new[] { "1;Getraenke;2.0000;5.00;0.00;0.0000;0.00;0.00", "2;Speisen;1.0000;3.80;0.00;0.0000;0.00;0.00" },
+                        File.ReadAllLines(Day(yesterday, "GroupReport.TXT")));
 
                     // The day's folder marks it fetched: later sales of that day are not asked for.
                     register.WriteSales(Ip, "4711", yesterday, Anna, Ben, AnnaAgain);
                     ChooseDay(main, yesterday);
                     Assert.Contains("Umsatz|3|8.80", Shown(main, "Box1"));
-                }
-                finally
-                {
-                    main.Dispose();
-                }
-            }
-        }
-
-        [Fact]
-        public void DayReportReachesTheToolWithTheFolderIntactAndBuildsTheGroupSummary()
-        {
-            DateTime yesterday = DateTime.Today.AddDays(-1);
-            using (ProgramFolder folder = new ProgramFolder())
-            using (RegisterStandIn register = new RegisterStandIn(folder.Path))
-            {
-                register.WriteSales(Ip, "4711", yesterday, Anna, Ben);
-                Main main = Start(DayBoxes, 0);
-                try
-                {
-                    new ClientOnline().GetDailyReport(yesterday);
-                    Assert.Contains("01;Umsatz;3.0000;8.80;0.0000;0.00", File.ReadAllLines(Day(yesterday, "FinReport.TXT")));
-                    Assert.Equal(new[] { "1;Getraenke;2.0000;5.00;0.00;0.0000;0.00;0.00", "2;Speisen;1.0000;3.80;0.00;0.0000;0.00;0.00" },
-                        File.ReadAllLines(Day(yesterday, "GroupReport.TXT")));
-                }
-                finally
-                {
-                    main.Dispose();
-                }
-            }
-        }
-
-        [Fact]
-        public void RunningTotalsReachAllSixDaySummaries()
-        {
-            using (ProgramFolder folder = new ProgramFolder())
-            using (RegisterStandIn register = new RegisterStandIn(folder.Path))
-            {
-                register.WriteSales(Ip, "4711", DateTime.Today, Anna, Ben);
-                Main main = Start(DayBoxes, 0);
-                try
-                {
-                    new ClientOnline().GetTemporaryReport();
-                    Assert.Contains("01;Umsatz;0.0000;0.00;3.0000;8.80", File.ReadAllLines(Day(DateTime.Today, "FinReport.TXT")));
-                    Assert.Contains("1;01;Bar;0.0000;0.00;1.0000;5.00", File.ReadAllLines(Day(DateTime.Today, "FreeReport.TXT")));
-                    foreach (string summary in new[] { "ItemReport.TXT", "DeptReport.TXT", "GroupReport.TXT", "ClerkReport.TXT" })
-                    {
-                        Assert.Equal(2, File.ReadAllLines(Day(DateTime.Today, summary)).Length);
-                    }
                 }
                 finally
                 {

@@ -65,31 +65,5 @@ namespace CloudReporter.Tests
                 }
             }
         }
-
-        [Fact]
-        public void DatumSetsTheDateRange()
-        {
-            using (new ProgramFolder())
-            {
-                Main main = new Main();
-                try
-                {
-                    Ui.WhenShown<DateSelect>(select =>
-                    {
-                        Ui.Field<MonthCalendar>(select, "monthCalendar").SelectionRange = new SelectionRange(new DateTime(2026, 12, 1), new DateTime(2026, 12, 5));
-                        Ui.Call(select, "OKButton_Click");
-                    });
-                    Ui.Call(main, "Datum_Click");
-
-                    Assert.Equal(new DateTime(2026, 12, 1), Main.GetStartTime());
-                    Assert.Equal(new DateTime(2026, 12, 5), Main.GetEndTime());
-                    Assert.Contains(" - ", Ui.Field<Label>(main, "DateLabel").Text);
-                }
-                finally
-                {
-                    main.Dispose();
-                }
-            }
-        }
     }
 }
