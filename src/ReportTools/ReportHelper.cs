@@ -159,6 +159,7 @@ namespace CloudReporter.ReportTools
                                 FinRep = new TillFinReport();
                                 FinRep.RecNo = repline[2];
                                 FinRep.Description = repline[3];
+                                FinRepAr.Add(FinRep);
                             }
 
                             // Source fields are 2 record number, 3 description, 4 quantity and 5
@@ -168,7 +169,12 @@ namespace CloudReporter.ReportTools
                             FinRep.FinAmt = ReportCalculator.AddValues(FinRep.FinAmt, repline[5].Trim(), 2);
                             FinRep.CurQty = "0.0000";
                             FinRep.CurAmt = "0.00";
+                        }
 
+                        // The whole list, carried-over and new records alike, is written out
+                        // after each file.
+                        foreach (TillFinReport FinRep in FinRepAr)
+                        {
                             line.Add(FinRep.RecNo + ";" + FinRep.Description + ";" + FinRep.FinQty + ";" + FinRep.FinAmt + ";" + FinRep.CurQty + ";" + FinRep.CurAmt);
                         }
 
@@ -733,17 +739,20 @@ namespace CloudReporter.ReportTools
                             FinRep.Description = repline[3];
                             FinRep.FinQty = "0.0000";
                             FinRep.FinAmt = "0.00";
+                            FinRepAr.Add(FinRep);
                         }
 
                         // Cur values are overwritten, not added, so merging the same till file
                         // twice gives the same numbers.
                         FinRep.CurQty = repline[4].Trim();
                         FinRep.CurAmt = repline[5].Trim();
-
-                        line.Add(FinRep.RecNo + ";" + FinRep.Description + ";" + FinRep.FinQty + ";" + FinRep.FinAmt + ";" + FinRep.CurQty + ";" + FinRep.CurAmt);
-
                     }
                 }
+            }
+
+            foreach (TillFinReport FinRep in FinRepAr)
+            {
+                line.Add(FinRep.RecNo + ";" + FinRep.Description + ";" + FinRep.FinQty + ";" + FinRep.FinAmt + ";" + FinRep.CurQty + ";" + FinRep.CurAmt);
             }
 
             File.WriteAllLines(FinReportFile, line.ToArray());
@@ -802,15 +811,18 @@ namespace CloudReporter.ReportTools
                             // A new key gets zero Fin values so the line keeps seven fields.
                             FreeRep.FinQty = "0.0000";
                             FreeRep.FinAmt = "0.00";
+                            FreeRepAr.Add(FreeRep);
                         }
 
                         FreeRep.CurQty = repline[5].Trim();
                         FreeRep.CurAmt = repline[6].Trim();
-
-                        line.Add(FreeRep.KeyID + ";" + FreeRep.KeyNo + ";" + FreeRep.Description + ";" + FreeRep.FinQty + ";" + FreeRep.FinAmt + ";" + FreeRep.CurQty + ";" + FreeRep.CurAmt);
-
                     }
                 }
+            }
+
+            foreach (TillFreeReport FreeRep in FreeRepAr)
+            {
+                line.Add(FreeRep.KeyID + ";" + FreeRep.KeyNo + ";" + FreeRep.Description + ";" + FreeRep.FinQty + ";" + FreeRep.FinAmt + ";" + FreeRep.CurQty + ";" + FreeRep.CurAmt);
             }
 
             File.WriteAllLines(FreeReportFile, line.ToArray());
@@ -877,19 +889,22 @@ namespace CloudReporter.ReportTools
                             ItemRep.FinAmt = "0.00";
                             ItemRep.FinDiscount = "0.00";
                             ItemRep.FinHouseBon = "0.00";
+                            ItemAr.Add(ItemRep);
                         }
 
                         ItemRep.CurQty = repline[5].Trim();
                         ItemRep.CurAmt = repline[6].Trim();
                         ItemRep.CurDiscount = repline[7].Trim();
                         ItemRep.CurHouseBon = repline[8].Trim();
-
-                        line.Add(ItemRep.RndCode + ";" + ItemRep.PrcSft + ";" + ItemRep.Description + ";" + ItemRep.FinQty + ";" +
-                            ItemRep.FinAmt + ";" + ItemRep.FinDiscount + ";" + ItemRep.FinHouseBon + ";" + ItemRep.CurQty + ";" +
-                            ItemRep.CurAmt + ";" + ItemRep.CurDiscount + ";" + ItemRep.CurHouseBon);
-
                     }
                 }
+            }
+
+            foreach (TillItemReport ItemRep in ItemAr)
+            {
+                line.Add(ItemRep.RndCode + ";" + ItemRep.PrcSft + ";" + ItemRep.Description + ";" + ItemRep.FinQty + ";" +
+                    ItemRep.FinAmt + ";" + ItemRep.FinDiscount + ";" + ItemRep.FinHouseBon + ";" + ItemRep.CurQty + ";" +
+                    ItemRep.CurAmt + ";" + ItemRep.CurDiscount + ";" + ItemRep.CurHouseBon);
             }
 
             File.WriteAllLines(ItemReportFile, line.ToArray());
@@ -950,18 +965,20 @@ namespace CloudReporter.ReportTools
                             ItemRep.FinQty = "0.0000";
                             ItemRep.FinAmt = "0.00";
                             ItemRep.FinDiscount = "0.00";
-
+                            ItemAr.Add(ItemRep);
                         }
 
                         ItemRep.CurQty = repline[4].Trim();
                         ItemRep.CurAmt = repline[5].Trim();
                         ItemRep.CurDiscount = repline[6].Trim();
-
-                        line.Add(ItemRep.RndCode + ";" + ItemRep.Description + ";" + ItemRep.FinQty + ";" +
-                            ItemRep.FinAmt + ";" + ItemRep.FinDiscount + ";" + ItemRep.CurQty + ";" + ItemRep.CurAmt + ";" + ItemRep.CurDiscount);
-
                     }
                 }
+            }
+
+            foreach (TillItemReport ItemRep in ItemAr)
+            {
+                line.Add(ItemRep.RndCode + ";" + ItemRep.Description + ";" + ItemRep.FinQty + ";" +
+                    ItemRep.FinAmt + ";" + ItemRep.FinDiscount + ";" + ItemRep.CurQty + ";" + ItemRep.CurAmt + ";" + ItemRep.CurDiscount);
             }
 
             File.WriteAllLines(ItemReportFile, line.ToArray());
@@ -1022,16 +1039,20 @@ namespace CloudReporter.ReportTools
                             ItemRep.FinQty = "0.0000";
                             ItemRep.FinAmt = "0.00";
                             ItemRep.FinDiscount = "0.00";
+                            ItemAr.Add(ItemRep);
                         }
 
                         ItemRep.CurQty = repline[4].Trim();
                         ItemRep.CurAmt = repline[5].Trim();
                         ItemRep.CurDiscount = repline[6].Trim();
-
-                        line.Add(ItemRep.RndCode + ";" + ItemRep.Description + ";" + ItemRep.FinQty + ";" +
-                            ItemRep.FinAmt + ";" + ItemRep.FinDiscount + ";" + ItemRep.CurQty + ";" + ItemRep.CurAmt + ";" + ItemRep.CurDiscount);
                     }
                 }
+            }
+
+            foreach (TillItemReport ItemRep in ItemAr)
+            {
+                line.Add(ItemRep.RndCode + ";" + ItemRep.Description + ";" + ItemRep.FinQty + ";" +
+                    ItemRep.FinAmt + ";" + ItemRep.FinDiscount + ";" + ItemRep.CurQty + ";" + ItemRep.CurAmt + ";" + ItemRep.CurDiscount);
             }
 
             File.WriteAllLines(ItemReportFile, line.ToArray());
@@ -1097,6 +1118,7 @@ namespace CloudReporter.ReportTools
                             ClerkRep.FinPGM = "0";
                             ClerkRep.FinLink = " ";
                             ClerkRep.FinDiscount = "0.00";
+                            ClerkAr.Add(ClerkRep);
                         }
 
                         ClerkRep.CurQty = repline[4].Trim();
@@ -1104,13 +1126,15 @@ namespace CloudReporter.ReportTools
                         // Field 8 is the discount. Fields 6 and 7 (PGM and Link) have no current
                         // column and are skipped.
                         ClerkRep.CurDiscount = repline[8].Trim();
-
-
-                        line.Add(ClerkRep.ClerkNo + ";" + ClerkRep.Description + ";" + ClerkRep.FinQty + ";" +
-                            ClerkRep.FinAmt + ";" + ClerkRep.FinPGM + ";" + ClerkRep.FinLink + ";" + ClerkRep.FinDiscount + ";" + ClerkRep.CurQty + ";" +
-                            ClerkRep.CurAmt + ";" + ClerkRep.CurDiscount);
                     }
                 }
+            }
+
+            foreach (TillClerkReport ClerkRep in ClerkAr)
+            {
+                line.Add(ClerkRep.ClerkNo + ";" + ClerkRep.Description + ";" + ClerkRep.FinQty + ";" +
+                    ClerkRep.FinAmt + ";" + ClerkRep.FinPGM + ";" + ClerkRep.FinLink + ";" + ClerkRep.FinDiscount + ";" + ClerkRep.CurQty + ";" +
+                    ClerkRep.CurAmt + ";" + ClerkRep.CurDiscount);
             }
 
             File.WriteAllLines(ClerkReportFile, line.ToArray());

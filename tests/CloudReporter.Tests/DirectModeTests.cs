@@ -145,6 +145,21 @@ namespace CloudReporter.Tests
             using (RegisterStandIn register = new RegisterStandIn(folder.Path))
             {
                 register.WriteSales(Ip, "4711", DateTime.Today, Anna, Ben);
+                // Totals of a report closed earlier today, of records the till has not sold since.
+                Dictionary<string, string> closed = new Dictionary<string, string>
+                {
+                    { "FinReport.TXT", "30;Scheck;1.0000;20.00;0.0000;0.00" },
+                    { "FreeReport.TXT", "1;09;Gutschein;1.0000;10.00;0.0000;0.00" },
+                    { "ItemReport.TXT", "9001;1;Zeitung;1.0000;2.50;0.00;0.00;0.0000;0.00;0.00;0.00" },
+                    { "DeptReport.TXT", "9;Presse;1.0000;2.50;0.00;0.0000;0.00;0.00" },
+                    { "GroupReport.TXT", "9;Sonstiges;1.0000;2.50;0.00;0.0000;0.00;0.00" },
+                    { "ClerkReport.TXT", "9;Chef;1.0000;2.50;0;;0.00;0.0000;0.00;0.00" }
+                };
+                Directory.CreateDirectory(Day(DateTime.Today, ""));
+                foreach (KeyValuePair<string, string> summary in closed)
+                {
+                    File.WriteAllLines(Day(DateTime.Today, summary.Key), new[] { summary.Value });
+                }
                 Main main = Start("11,112,114,115,116,117,12,14", 1);
                 try
                 {
@@ -162,13 +177,18 @@ namespace CloudReporter.Tests
                     Assert.Contains("1;01;Bar;0.0000;0.00;1.0000;5.00", File.ReadAllLines(Day(DateTime.Today, "FreeReport.TXT")));
                     foreach (string summary in new[] { "ItemReport.TXT", "DeptReport.TXT", "GroupReport.TXT", "ClerkReport.TXT" })
                     {
-                        Assert.Equal(2, File.ReadAllLines(Day(DateTime.Today, summary)).Length);
+                        Assert.Equal(2 + 1, File.ReadAllLines(Day(DateTime.Today, summary)).Length);
+                    }
+                    foreach (KeyValuePair<string, string> summary in closed)
+                    {
+                        Assert.Contains(summary.Value, File.ReadAllLines(Day(DateTime.Today, summary.Key)));
                     }
 
                     register.WriteSales(Ip, "4711", DateTime.Today, Anna, Ben, AnnaAgain);
                     Ui.Call(main, "RefreshButton_Click");
                     Assert.Contains("Umsatz|4|11.30", Shown(main, "Box1"));
                     Assert.Contains("Kaffee|3|7.50", Shown(main, "Box3"));
+                    Assert.Contains("Scheck|1|20.00", Shown(main, "Box1"));
                 }
                 finally
                 {
