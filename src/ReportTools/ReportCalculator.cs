@@ -21,11 +21,11 @@ namespace CloudReporter.ReportTools
         public SalesResponce GetFinReport(Shop _shop, DateTime FromDate, DateTime ToDate, int ReportNo)
         {
             SalesResponce myResponce = new SalesResponce();
-            // The range covers days FromDate.Day to ToDate.Day of FromDate's month, so 3 to 5
-            // reads three days. If ToDate's day is the smaller one, nothing is read and no line is
-            // produced.
+            // The range covers the days from FromDate to ToDate, so 3 to 5 reads three days, and
+            // 30 January to 2 February reads four.
             int SdStart = FromDate.Day;
-            int SdEnd = ToDate.Day;
+            int SdEnd = SdStart + (ToDate.Date - FromDate.Date).Days;
+            DateTime FirstDay = new DateTime(FromDate.Year, FromDate.Month, 1);
             // Report number 111 selects the whole month of FromDate, for example days 1 to 29 of a
             // leap-year February.
             if(ReportNo == 111)
@@ -45,10 +45,9 @@ namespace CloudReporter.ReportTools
             {
                 for (int i = SdStart; i <= SdEnd; i++)
                 {
-                    // FromDate is overwritten for each day and only its year and month are kept.
-                    // Every day read therefore lies in FromDate's month, and ToDate contributes
-                    // just its day number.
-                    FromDate = new DateTime(FromDate.Year, FromDate.Month, i, 0, 0, 0, 0);
+                    // FromDate is overwritten for each day, counted from the first of its month,
+                    // so a range that runs past the month's end goes on into the next month.
+                    FromDate = FirstDay.AddDays(i - 1);
                     // Files are found relative to the current working directory: under Berichte,
                     // then the shop number, the register number and the day as yyyyMMdd. The
                     // process must run from the folder that holds Berichte.
@@ -153,7 +152,8 @@ namespace CloudReporter.ReportTools
         {
             SalesResponce myResponce = new SalesResponce();
             int SdStart = FromDate.Day;
-            int SdEnd = ToDate.Day;
+            int SdEnd = SdStart + (ToDate.Date - FromDate.Date).Days;
+            DateTime FirstDay = new DateTime(FromDate.Year, FromDate.Month, 1);
             if (ReportNo == 112)
             {
                 SdStart = 1;
@@ -169,7 +169,7 @@ namespace CloudReporter.ReportTools
             {
                 for (int i = SdStart; i <= SdEnd; i++)
                 {
-                    FromDate = new DateTime(FromDate.Year, FromDate.Month, i, 0, 0, 0, 0);
+                    FromDate = FirstDay.AddDays(i - 1);
                     string ReportPath = "\\Berichte\\" + loopShop.ShopNo + "\\" + loopShop.ECRNo + "\\" + FromDate.ToString("yyyyMMdd");
                     string FullDir = Directory.GetCurrentDirectory() + ReportPath;
                     string FullFile = FullDir + "\\FreeReport.TXT";
@@ -243,7 +243,8 @@ namespace CloudReporter.ReportTools
         {
             SalesResponce myResponce = new SalesResponce();
             int SdStart = FromDate.Day;
-            int SdEnd = ToDate.Day;
+            int SdEnd = SdStart + (ToDate.Date - FromDate.Date).Days;
+            DateTime FirstDay = new DateTime(FromDate.Year, FromDate.Month, 1);
             if (ReportNo == 114)
             {
                 SdStart = 1;
@@ -259,7 +260,7 @@ namespace CloudReporter.ReportTools
             {
                 for (int i = SdStart; i <= SdEnd; i++)
                 {
-                    FromDate = new DateTime(FromDate.Year, FromDate.Month, i, 0, 0, 0, 0);
+                    FromDate = FirstDay.AddDays(i - 1);
                     string ReportPath = "\\Berichte\\" + loopShop.ShopNo + "\\" + loopShop.ECRNo + "\\" + FromDate.ToString("yyyyMMdd");
                     string FullDir = Directory.GetCurrentDirectory() + ReportPath;
                     string FullFile = FullDir + "\\ItemReport.TXT";
@@ -363,7 +364,8 @@ namespace CloudReporter.ReportTools
         {
             SalesResponce myResponce = new SalesResponce();
             int SdStart = FromDate.Day;
-            int SdEnd = ToDate.Day;
+            int SdEnd = SdStart + (ToDate.Date - FromDate.Date).Days;
+            DateTime FirstDay = new DateTime(FromDate.Year, FromDate.Month, 1);
             if (ReportNo == 115)
             {
                 SdStart = 1;
@@ -379,7 +381,7 @@ namespace CloudReporter.ReportTools
             {
                 for (int i = SdStart; i <= SdEnd; i++)
                 {
-                    FromDate = new DateTime(FromDate.Year, FromDate.Month, i, 0, 0, 0, 0);
+                    FromDate = FirstDay.AddDays(i - 1);
                     string ReportPath = "\\Berichte\\" + loopShop.ShopNo + "\\" + loopShop.ECRNo + "\\" + FromDate.ToString("yyyyMMdd");
                     string FullDir = Directory.GetCurrentDirectory() + ReportPath;
                     string FullFile = FullDir + "\\DeptReport.TXT";
@@ -467,7 +469,8 @@ namespace CloudReporter.ReportTools
         {
             SalesResponce myResponce = new SalesResponce();
             int SdStart = FromDate.Day;
-            int SdEnd = ToDate.Day;
+            int SdEnd = SdStart + (ToDate.Date - FromDate.Date).Days;
+            DateTime FirstDay = new DateTime(FromDate.Year, FromDate.Month, 1);
             if (ReportNo == 116)
             {
                 SdStart = 1;
@@ -483,7 +486,7 @@ namespace CloudReporter.ReportTools
             {
                 for (int i = SdStart; i <= SdEnd; i++)
                 {
-                    FromDate = new DateTime(FromDate.Year, FromDate.Month, i, 0, 0, 0, 0);
+                    FromDate = FirstDay.AddDays(i - 1);
                     string ReportPath = "\\Berichte\\" + loopShop.ShopNo + "\\" + loopShop.ECRNo + "\\" + FromDate.ToString("yyyyMMdd");
                     string FullDir = Directory.GetCurrentDirectory() + ReportPath;
                     string FullFile = FullDir + "\\GroupReport.TXT";
@@ -568,7 +571,8 @@ namespace CloudReporter.ReportTools
         {
             SalesResponce myResponce = new SalesResponce();
             int SdStart = FromDate.Day;
-            int SdEnd = ToDate.Day;
+            int SdEnd = SdStart + (ToDate.Date - FromDate.Date).Days;
+            DateTime FirstDay = new DateTime(FromDate.Year, FromDate.Month, 1);
             if (ReportNo == 117)
             {
                 SdStart = 1;
@@ -584,7 +588,7 @@ namespace CloudReporter.ReportTools
             {
                 for (int i = SdStart; i <= SdEnd; i++)
                 {
-                    FromDate = new DateTime(FromDate.Year, FromDate.Month, i, 0, 0, 0, 0);
+                    FromDate = FirstDay.AddDays(i - 1);
                     string ReportPath = "\\Berichte\\" + loopShop.ShopNo + "\\" + loopShop.ECRNo + "\\" + FromDate.ToString("yyyyMMdd");
                     string FullDir = Directory.GetCurrentDirectory() + ReportPath;
                     string FullFile = FullDir + "\\ClerkReport.TXT";

@@ -227,5 +227,35 @@ namespace CloudReporter.Tests
                 }
             }
         }
+
+        [Fact]
+        public void DatumRangeIntoTheNextMonthReadsEveryDayOfIt()
+        {
+            // 31 days, the most the calendar takes; February has no 30th.
+            DateTime first = new DateTime(2024, 2, 29);
+            DateTime last = new DateTime(2024, 3, 30);
+            using (ProgramFolder folder = new ProgramFolder())
+            using (RegisterStandIn register = new RegisterStandIn(folder.Path))
+            {
+                register.WriteSales(Ip, "4711", first, Anna);
+                register.WriteSales(Ip, "4711", last, Ben);
+                Main main = Start("11,12,14,15,16,17,112,114", 0);
+                try
+                {
+                    Ui.WhenShown<DateSelect>(d =>
+                    {
+                        Ui.Field<MonthCalendar>(d, "monthCalendar").SetSelectionRange(first, last);
+                        Ui.Call(d, "OKButton_Click");
+                    });
+                    Ui.Call(main, "Datum_Click");
+                    Assert.Contains("Umsatz|3|8.80", Shown(main, "Box1"));
+                    Assert.Contains("Speisen|1|3.80", Shown(main, "Box5"));
+                }
+                finally
+                {
+                    main.Dispose();
+                }
+            }
+        }
     }
 }
