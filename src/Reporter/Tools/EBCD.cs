@@ -158,19 +158,23 @@ namespace CloudReporter.Reporter.Tools
             StringBuilder s = new StringBuilder();
             int GetCnt = GetDecimalDigit();
             int i = GetIntDigit();
+            // GetIntDigit counts the minus sign as a digit, so it is taken off again here.
             if ((EBCDArea[0] & MINUS) == MINUS)
+            {
                 s.Append('-');
+                i--;
+            }
             // At least one digit is printed, so zero shows as "0".
             if (i == 0)
                 i++;
-            i = i + GetCnt;
-            for (; i > GetCnt; i--)
+            i = i + DotPoint;
+            for (; i > DotPoint; i--)
                 s.Append(GetDigitData(i, 1));
             if ((GetCnt = GetDecimalDigit()) > 0)
             {
                 s.Append('.');
-                for (; GetCnt > 0; GetCnt--)
-                    s.Append(GetDigitData(GetCnt, 1));
+                for (i = DotPoint; i > DotPoint - GetCnt; i--)
+                    s.Append(GetDigitData(i, 1));
             }
             return s.ToString();
         }
@@ -205,8 +209,8 @@ namespace CloudReporter.Reporter.Tools
             if ((i = GetDecimalDigit()) > 0)
             {
                 s.Append('.');
-                for (; i > 0; i--)
-                    s.Append(GetDigitData(i, 1));
+                for (j = DotPoint; j > DotPoint - i; j--)
+                    s.Append(GetDigitData(j, 1));
             }
             return s.ToString();
         }
@@ -656,7 +660,7 @@ namespace CloudReporter.Reporter.Tools
             {
                 if (i == 0)
                 {
-                    if ((EBCDArea[0] & PLUS) == PLUS)
+                    if ((EBCDArea[0] & PLUS) != 0)
                         return false;
                 }
                 else if (EBCDArea[i] != 0)
@@ -961,31 +965,25 @@ namespace CloudReporter.Reporter.Tools
             return this;
         }
         /// <summary>
-        /// The right shift by both DotPoint values after the multiply is what brings the product
-        /// back to this.DotPoint places. Digits shifted out there are dropped, not rounded, and the
-        /// shifted intermediate must fit in 20 digits. The argument is copied because it may be
-        /// shifted and has its sign cleared.
+        /// The right shift by the argument's DotPoint after the multiply is what brings the
+        /// product back to this.DotPoint places: 3 × 2.50 at DotPoint 0 and 2 gives 750, shifted
+        /// right 2 to 7. Digits shifted out there are dropped, not rounded, and the product must
+        /// fit in 20 digits. The argument is copied because it may be shifted and has its sign
+        /// cleared.
         /// </summary>
         public EBCD Mul(EBCD CalcBCD)
         {
             EBCD Num = new EBCD(CalcBCD);
-            // 2.50 × 3 at DotPoint 2 and 0: 3 becomes 300 with Num.DotPoint 0, 250 × 300 = 75000,
+            // 2.50 × 3 at DotPoint 2 and 0: 3 becomes 300 with Num.DotPoint 2, 250 × 300 = 75000,
             // and shifting right 2 gives 750 = 7.50.
             if (DotPoint > Num.DotPoint)
             {
                 b_lshiftn(Num.EBCDArea, AreaBytes / 2, DotPoint - Num.DotPoint);
-                if (Num.DotPoint > 0) Num.DotPoint -= Num.DotPoint;
-            }
-            else
-            {
-                if (Num.DotPoint > DotPoint)
-                    b_lshiftn(EBCDArea, AreaBytes / 2, Num.DotPoint - DotPoint);
-                else
-                    b_lshiftn(EBCDArea, AreaBytes / 2, Num.DotPoint);
+                Num.DotPoint = DotPoint;
             }
             EBCDArea = b_mul_main(EBCDArea, AreaBytes / 2,
                                   Num.EBCDArea, AreaBytes / 2);
-            b_rshiftn(EBCDArea, AreaBytes / 2, Num.DotPoint + DotPoint);
+            b_rshiftn(EBCDArea, AreaBytes / 2, Num.DotPoint);
             return this;
         }
         public EBCD Div(int Val1)
