@@ -244,9 +244,10 @@ namespace CloudReporter.ReportTools
             }
 
             MaxReportPage = m;
-            // reportPage and printPages are static and survive earlier runs, so they are reset
-            // here.
+            // reportPage, reportLines and printPages are static and survive earlier runs, so
+            // they are reset here.
             reportPage = 0;
+            reportLines = 0;
             printPages = 1;
             if (KindOfPrinting == Main.PRINT_PAPER)
             {
@@ -380,6 +381,8 @@ namespace CloudReporter.ReportTools
                     Bitmap bm2 = new Bitmap(bm, new System.Drawing.Size(rec_len, 60));
 
                     ev.Graphics.DrawImage(bm2, xPosi, yPosi, destRect, units);
+                    bm2.Dispose();
+                    bm.Dispose();
                 }
                 catch (Exception) { 
                 }
@@ -622,10 +625,9 @@ namespace CloudReporter.ReportTools
             count4 = ev.Graphics.MeasureString("Seite " + printPages.ToString() + " / " + MaxReportPage.ToString(), printFont);
             ev.Graphics.DrawString("Seite " + printPages.ToString() + " / " + MaxReportPage.ToString(), printFont, System.Drawing.Brushes.Black, lineCol_4 - count4.Width, yp, new StringFormat());
 
-            // Breaks only happen at 36 or more rows, so fewer means the report ran out of lines
-            // and the next page starts the next report. Otherwise the same report continues from
-            // reportLines.
-            if (lines < 36)
+            // A report whose lines are all printed ends here and the next page starts the next
+            // report. Otherwise the same report continues from reportLines.
+            if (reportLines >= reportContents[reportPage].lines.Length)
             {
                 reportLines = 0;
                 reportPage++;
