@@ -84,14 +84,13 @@ namespace CloudReporter.Views
 
                         Main main = new Main();
                         main.Show();
+                        Hide();
                     }
                     else
                     {
+                        // Sign-on stays shown, so the user can try another account or choose Abbruch.
                         MessageBox.Show("No Shops Selected", "Configuration Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     }
-
-                    // Runs after both the Main branch and the no-shops message.
-                    Hide();
                 }
                 else
                 {

@@ -25,6 +25,7 @@ namespace CloudReporter.Tests
     public class CloudTests
     {
         private const string Mail = "demo@example.com";
+        private const string NoShops = "leer@example.com";
 
         [Fact]
         public void SignOnRefusesAWrongPasswordThenOpensMainWithTheAccountsTills()
@@ -40,7 +41,16 @@ namespace CloudReporter.Tests
                 Assert.Equal("Error during Sign On", message());
                 Assert.Empty(Application.OpenForms.OfType<Main>());
 
+                // An account without shops: the message, and sign-on stays shown for another try.
+                Ui.Field<TextBox>(signOn, "MailBox").Text = NoShops;
                 Ui.Field<TextBox>(signOn, "Password").Text = "demo";
+                message = CloseMessageBox();
+                Ui.Call(signOn, "SignOnButton_Click");
+                Assert.Equal("Configuration Error", message());
+                Assert.True(signOn.Visible);
+                Assert.Empty(Application.OpenForms.OfType<Main>());
+
+                Ui.Field<TextBox>(signOn, "MailBox").Text = Mail;
                 Ui.Call(signOn, "SignOnButton_Click");
                 Main main = cloud.Track(Application.OpenForms.OfType<Main>().Single());
                 cloud.Track(signOn);
@@ -247,7 +257,7 @@ namespace CloudReporter.Tests
 
         /// <summary>
         /// A program folder in the given input mode with auto retrieval on, the stand-in on its own
-        /// copy of the demo accounts and the sales records of this class.
+        /// copy of the demo accounts with one shop-less account added, and the sales records of this class.
         /// </summary>
         private sealed class Cloud : IDisposable
         {
@@ -259,7 +269,8 @@ namespace CloudReporter.Tests
             public Cloud(int inputMode)
             {
                 Directory.CreateDirectory(data);
-                File.Copy(Path.Combine(CloudStandIn.RepoRoot(), "stubs", "CloudService", "data", "accounts.json"), Path.Combine(data, "accounts.json"));
+                string accounts = File.ReadAllText(Path.Combine(CloudStandIn.RepoRoot(), "stubs", "CloudService", "data", "accounts.json")).TrimEnd().TrimEnd(']');
+                File.WriteAllText(Path.Combine(data, "accounts.json"), accounts + ",{\"Mail\":\"" + NoShops + "\",\"Password\":\"" + Hash("demo") + "\",\"ApiKey\":\"leer-1\",\"Activ\":true,\"Shops\":[]}]");
                 string today = DateTime.Today.ToString("yyyyMMdd");
                 Sales("demo-till-1-1", today, "10:15;1;1;Anna;1001;Kaffee;1;Heissgetraenke;1;Getraenke;2;5.00;0.00;0;Bar");
                 Sales("demo-till-1-1", DateTime.Today.AddDays(-1).ToString("yyyyMMdd"), "09:00;7;1;Anna;1001;Kaffee;1;Heissgetraenke;1;Getraenke;1;2.50;0.00;0;Bar");
