@@ -210,6 +210,18 @@ namespace CloudReporter.Views
             {
                 tillComboBox.SelectedIndex--;
             }
+            // Runs before ShopNo moves, so the text boxes and day flags are saved into the till
+            // being left.
+            ShopConfigs[ShopNo].ShopName = tillNameTextBox.Text;
+            ShopConfigs[ShopNo].IPAdress = ipEntryBox.Text;
+            ShopConfigs[ShopNo].KeyID = keyIDTextBox.Text;
+            ShopConfigs[ShopNo].Sunday = checkedListBox.GetItemChecked(0);
+            ShopConfigs[ShopNo].Monday = checkedListBox.GetItemChecked(1);
+            ShopConfigs[ShopNo].Tuesday = checkedListBox.GetItemChecked(2);
+            ShopConfigs[ShopNo].Wednesday = checkedListBox.GetItemChecked(3);
+            ShopConfigs[ShopNo].Thursday = checkedListBox.GetItemChecked(4);
+            ShopConfigs[ShopNo].Friday = checkedListBox.GetItemChecked(5);
+            ShopConfigs[ShopNo].Saturday = checkedListBox.GetItemChecked(6);
             // An index past the list means "------" was chosen, so a new till is appended. Its
             // number is the index plus one, so index 2 gets till 3.
             if (tillComboBox.SelectedIndex >= ShopConfigs.Count)
@@ -220,22 +232,9 @@ namespace CloudReporter.Views
                 tillNameTextBox.Text = "";
                 ipEntryBox.Text = "";
                 keyIDTextBox.Text = "";
-                ShopConfigs[ShopNo].IPAdress = " ";
-                ShopConfigs[ShopNo].KeyID = " ";
-                checkedListBox.SetItemChecked(0, ShopConfigs[ShopNo].Sunday);
-                checkedListBox.SetItemChecked(1, ShopConfigs[ShopNo].Monday);
-                checkedListBox.SetItemChecked(2, ShopConfigs[ShopNo].Tuesday);
-                checkedListBox.SetItemChecked(3, ShopConfigs[ShopNo].Wednesday);
-                checkedListBox.SetItemChecked(4, ShopConfigs[ShopNo].Thursday);
-                checkedListBox.SetItemChecked(5, ShopConfigs[ShopNo].Friday);
-                checkedListBox.SetItemChecked(6, ShopConfigs[ShopNo].Saturday);
+                ShopConfigs[ShopNo].IPAdress = "";
+                ShopConfigs[ShopNo].KeyID = "";
             }
-
-            // Runs before ShopNo moves, so the text boxes are saved into the till being left. For
-            // a new till ShopNo already points to it, so the cleared boxes are stored there.
-            ShopConfigs[ShopNo].ShopName = tillNameTextBox.Text;
-            ShopConfigs[ShopNo].IPAdress = ipEntryBox.Text;
-            ShopConfigs[ShopNo].KeyID = keyIDTextBox.Text;
             ShopNo = tillComboBox.SelectedIndex;
 
             // The name box takes the combo text, so a new till starts with "------" as its name.
@@ -243,6 +242,13 @@ namespace CloudReporter.Views
             tillNameTextBox.Text = tillComboBox.SelectedItem.ToString();
             ipEntryBox.Text = ShopConfigs[ShopNo].IPAdress.ToString();
             keyIDTextBox.Text = ShopConfigs[ShopNo].KeyID.ToString();
+            checkedListBox.SetItemChecked(0, ShopConfigs[ShopNo].Sunday);
+            checkedListBox.SetItemChecked(1, ShopConfigs[ShopNo].Monday);
+            checkedListBox.SetItemChecked(2, ShopConfigs[ShopNo].Tuesday);
+            checkedListBox.SetItemChecked(3, ShopConfigs[ShopNo].Wednesday);
+            checkedListBox.SetItemChecked(4, ShopConfigs[ShopNo].Thursday);
+            checkedListBox.SetItemChecked(5, ShopConfigs[ShopNo].Friday);
+            checkedListBox.SetItemChecked(6, ShopConfigs[ShopNo].Saturday);
         }
     }
 }
