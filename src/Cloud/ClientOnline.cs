@@ -129,14 +129,18 @@ namespace CloudReporter.Cloud
 				
 		}
         }
-		// Request Daily report
-		public void GetDailyReport(DateTime date)
+		// Request Daily report, of the given shop or else of the current selection
+		public void GetDailyReport(DateTime date, Shop shop = null)
         {
 			if (Shops.ClientShops.Count > 0)
 			{
 				List<Shop> shopsList = new List<Shop>();
 
-				if (Main.getCurShop().ShopNo == 0)
+				if (shop != null)
+				{
+					shopsList.Add(shop);
+				}
+				else if (Main.getCurShop().ShopNo == 0)
 				{
 					shopsList.AddRange(Shops.ClientShops);
 
@@ -180,11 +184,10 @@ namespace CloudReporter.Cloud
 			{
 				foreach (Shop curShop in Shops.ClientShops)
 				{
-					// An existing date folder marks the day as already fetched for this shop.
-					// GetDailyReport still works on the current selection, which may be all shops,
-					// not just curShop.
+					// An existing date folder marks the day as already fetched for this shop, so
+					// only a shop without it is fetched.
 					if (!Directory.Exists(Directory.GetCurrentDirectory() + "\\Berichte\\" + (curShop.ShopNo).ToString() + "\\" + (curShop.ECRNo).ToString() + "\\" + date.ToString("yyyyMMdd") + "\\"))
-					{ GetDailyReport(date);
+					{ GetDailyReport(date, curShop);
 						FileHandler.deleteDirectory(Directory.GetCurrentDirectory() + "\\Berichte\\" + (curShop.ShopNo).ToString() + "\\" + (curShop.ECRNo).ToString() + "\\" + date.ToString("yyyyMMdd") + "\\Temp\\");
 					
 					}

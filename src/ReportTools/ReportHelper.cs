@@ -56,7 +56,7 @@ namespace CloudReporter.ReportTools
                 if (!Directory.Exists(Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\"))
                 {
                     ClientOnline ui = new ClientOnline();
-                    ui.GetDailyReport(Main.GetStartTime());
+                    ui.GetDailyReport(Main.GetStartTime(), shop);
 
                     // The start day's Temp folder is removed once the report has been fetched.
                     FileHandler.deleteDirectory(Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\Temp\\");
