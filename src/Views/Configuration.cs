@@ -39,13 +39,13 @@ namespace CloudReporter.Views
         {
             //Set language
             LangHandler.CurLanguagdeID = languageBox.SelectedIndex;
-            //set Report numbers
-            ReportNum[0] = ReportCounter[reportBox1.SelectedIndex];
-            ReportNum[1] = ReportCounter[reportBox2.SelectedIndex];
-            ReportNum[2] = ReportCounter[reportBox3.SelectedIndex];
-            ReportNum[3] = ReportCounter[reportBox4.SelectedIndex];
-            ReportNum[4] = ReportCounter[reportBox5.SelectedIndex];
-            ReportNum[5] = ReportCounter[reportBox6.SelectedIndex];
+            //set Report numbers; a box with no selection keeps its stored code
+            ReportNum[0] = reportBox1.SelectedIndex < 0 ? ReportNum[0] : ReportCounter[reportBox1.SelectedIndex];
+            ReportNum[1] = reportBox2.SelectedIndex < 0 ? ReportNum[1] : ReportCounter[reportBox2.SelectedIndex];
+            ReportNum[2] = reportBox3.SelectedIndex < 0 ? ReportNum[2] : ReportCounter[reportBox3.SelectedIndex];
+            ReportNum[3] = reportBox4.SelectedIndex < 0 ? ReportNum[3] : ReportCounter[reportBox4.SelectedIndex];
+            ReportNum[4] = reportBox5.SelectedIndex < 0 ? ReportNum[4] : ReportCounter[reportBox5.SelectedIndex];
+            ReportNum[5] = reportBox6.SelectedIndex < 0 ? ReportNum[5] : ReportCounter[reportBox6.SelectedIndex];
 
             //close Dialogbox
             DialogResult = DialogResult.OK;
@@ -123,7 +123,7 @@ namespace CloudReporter.Views
             };
             reportBox1.Items.AddRange(reports.Cast<object>().ToArray());
             // A code that is not in ReportCounter gives -1, which leaves the box with no
-            // selection.
+            // selection, and OK keeps the code.
             reportBox1.SelectedIndex = Array.IndexOf(ReportCounter, ReportNum[0]);
 
             reportBox2.Items.AddRange(reports.Cast<object>().ToArray());

@@ -42,6 +42,10 @@ namespace CloudReporter.Tests
         {
             using (new ProgramFolder())
             {
+                // Box 6 holds a code the dialog does not offer, so its list has no selection.
+                List<string> cfg = FileHandler.ReadConfigFile();
+                cfg[1] = "11,111,311,211,12,13,15,17";
+                FileHandler.WriteConfigFile(cfg);
                 Main main = new Main();
                 try
                 {
@@ -55,7 +59,7 @@ namespace CloudReporter.Tests
 
                     List<string> saved = FileHandler.ReadConfigFile();
                     Assert.Equal("1", saved[0]);
-                    Assert.StartsWith("14,", saved[1]);
+                    Assert.Equal("14,111,311,211,12,13,15,17", saved[1]);
                     Assert.Equal("Konfiguration", Ui.Field<ToolStripMenuItem>(main, "konfigurationToolStripMenuItem").Text);
                     Assert.StartsWith("Artikelbericht Tag", Ui.Field<GroupBox>(main, "Box1").Controls[0].Text + Ui.Field<GroupBox>(main, "Box1").Text);
                 }
