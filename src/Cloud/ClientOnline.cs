@@ -106,9 +106,9 @@ namespace CloudReporter.Cloud
 						string parameter = "-X:0998 ";
 						string _as = "-IP:" + curShop.API_Id + " ";
 						// Example: shop 2, register 5 gives <cwd>\Berichte\2\5\<today as
-						// yyyyMMdd>\Temp\FILE0998.KRF. The trailing space separates it from the
-						// next argument.
-						string _dirrectory = "-d:" + Directory.GetCurrentDirectory() + "\\Berichte\\" + (curShop.ShopNo).ToString() + "\\" + (curShop.ECRNo).ToString()+"\\"+ DateTime.Now.ToString("yyyyMMdd") + "\\Temp\\FILE0998.KRF ";
+						// yyyyMMdd>\Temp\FILE0998.KRF, quoted so a folder with a space stays one
+						// argument. The trailing space separates it from the next argument.
+						string _dirrectory = "-d:\"" + Directory.GetCurrentDirectory() + "\\Berichte\\" + (curShop.ShopNo).ToString() + "\\" + (curShop.ECRNo).ToString()+"\\"+ DateTime.Now.ToString("yyyyMMdd") + "\\Temp\\FILE0998.KRF\" ";
 						string _country = "-r:" + curShop.CountryCode + " ";
 						// Each argument ends in a space, and the password goes last with no
 						// prefix.
@@ -164,7 +164,9 @@ namespace CloudReporter.Cloud
 						// The register takes the date as ddMMyyyy, while local folders use
 						// yyyyMMdd.
 						string _asDate = "-D:" + date.ToString("ddMMyyyy") + " ";
-						string _dirrectory = "-d:" + Directory.GetCurrentDirectory() + "\\Berichte\\" + (curShop.ShopNo).ToString() + "\\" + (curShop.ECRNo).ToString() + "\\" + date.ToString("yyyyMMdd") + "\\Temp\\ ";
+						// Quoted as one argument; the closing backslash is doubled so that it does
+						// not escape the quote.
+						string _dirrectory = "-d:\"" + Directory.GetCurrentDirectory() + "\\Berichte\\" + (curShop.ShopNo).ToString() + "\\" + (curShop.ECRNo).ToString() + "\\" + date.ToString("yyyyMMdd") + "\\Temp\\\\\" ";
 						int iErr = LoadFiles(parameter + _as + _dirrectory + _asDate+ curShop.Password);
 						if (iErr == 0)
 						{
@@ -358,7 +360,7 @@ namespace CloudReporter.Cloud
 				string parameter ="-Z:0027 ";
 				string _as = "-IP:" + curShop.API_Id + " ";
 				string _asDate = "-D:" + date.ToString("ddMMyyyy") + " ";
-				string _dirrectory = "-d:" + outFile + "\\ ";
+				string _dirrectory = "-d:\"" + outFile + "\\\\\" ";
 				iErr = LoadFiles(parameter + _as + _dirrectory + _asDate + curShop.Password);
 			}
 
@@ -375,7 +377,7 @@ namespace CloudReporter.Cloud
 				string parameter = "-Z:0026 ";
 				string _as = "-IP:" + curShop.API_Id + " ";
 				string _asDate = "-D:" + date.ToString("ddMMyyyy") + " ";
-				string _dirrectory = "-d:" + outFile + "\\ ";
+				string _dirrectory = "-d:\"" + outFile + "\\\\\" ";
 				iErr = LoadFiles(parameter + _as + _dirrectory + _asDate + curShop.Password);
 			}
 
@@ -392,7 +394,7 @@ namespace CloudReporter.Cloud
 				string parameter = "-Z:0028 ";
 				string _as = "-IP:" + curShop.API_Id + " ";
 				string _asDate = "-D:" + date.ToString("ddMMyyyy") + " ";
-				string _dirrectory = "-d:" + outFile + "\\ ";
+				string _dirrectory = "-d:\"" + outFile + "\\\\\" ";
 				iErr = LoadFiles(parameter + _as + _dirrectory + _asDate + curShop.Password);
 			}
 
@@ -430,7 +432,7 @@ namespace CloudReporter.Cloud
 					string outFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + (curShop.ShopNo).ToString() + "\\" + (curShop.ECRNo).ToString() + "\\" + dateTime.ToString("yyyyMMdd") + "\\Temp\\";
 					string parameter = "-R:0031 ";
 					string _as = "-IP:" + curShop.API_Id + " ";
-					string _asFile = "-d:" + outFile + "FILE0031.KBF ";
+					string _asFile = "-d:\"" + outFile + "FILE0031.KBF\" ";
 					if (LoadFiles(parameter + _as + _asFile + curShop.Password) == 0)
 					{
 						try

@@ -67,7 +67,7 @@ namespace ZalteRex
                 }
                 else if (last == "-d:")
                 {
-                    // A folder name with a space arrives split into two arguments.
+                    // An unquoted folder name with a space arrives split into two arguments.
                     opt[last] += " " + args[i];
                 }
                 else
