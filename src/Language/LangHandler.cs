@@ -42,10 +42,10 @@ namespace CloudReporter.Language
             List<string> strList = new List<string>();
             
             // Both ends are inclusive 1-based line numbers, so Sunday (72) to Saturday (78) gives
-            // seven entries.
+            // seven entries. GetFieldString loads the language file if it is not loaded yet.
             for(int i = start; i <= end; i++)
             {
-                strList.Add(StringLang[i - 1]);
+                strList.Add(GetFieldString(i));
             }
             return strList;
         }
