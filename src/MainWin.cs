@@ -784,7 +784,7 @@ namespace CloudReporter
 					RepBox3.Create(Box3, ReportNum[2], startDateTime);
 					RepBox4.Create(Box4, ReportNum[3], startDateTime);
 				}
-				if (ReportDisplay >= 5)
+				if (ReportDisplay >= 6)
 				{
 					RepBox5.Create(Box5, ReportNum[4], startDateTime);
 					RepBox6.Create(Box6, ReportNum[5], startDateTime);
