@@ -201,7 +201,7 @@ namespace CloudReporter.Cloud
         {
 			// Blocks until the tool exits. Only the first stderr line is echoed, and the exit code
 			// is the result.
-			Process proc = new Process();
+			using Process proc = new Process();
 			ProcessStartInfo procStartInfo = new ProcessStartInfo("ZalteRex.exe", Path.DirectorySeparatorChar == '/' ? command.Replace('\\', '/') : command);
 			Console.WriteLine(command);
 			procStartInfo.UseShellExecute = false;
