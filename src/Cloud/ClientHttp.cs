@@ -485,8 +485,8 @@ namespace CloudReporter.Cloud
         /// </summary>
         public async Task<int> SendFile(string pdffile)
         {
-            var client = new HttpClient();
-            var request = new HttpRequestMessage(HttpMethod.Post, GetUrl() + "/UploadFiles");
+            using var client = new HttpClient();
+            using var request = new HttpRequestMessage(HttpMethod.Post, GetUrl() + "/UploadFiles");
             // This endpoint takes the key in the "Client_ID" header, while download, delete and
             // fiscal requests use "API_Id".
             request.Headers.Add("Client_ID", ApiKey);
@@ -494,7 +494,7 @@ namespace CloudReporter.Cloud
             var image = new StreamContent(File.Open(pdffile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
             formData.Add(image, "File", FileHandler.GetFileName(pdffile));
             request.Content = formData;
-            var response = await client.SendAsync(request);
+            using var response = await client.SendAsync(request);
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 return 0;

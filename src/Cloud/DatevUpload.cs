@@ -137,7 +137,7 @@ namespace CloudReporter.Cloud
 			string IdandSecret = "Basic " + System.Convert.ToBase64String(plainTextBytes).Replace(" ", ""); ;
 			string urlparams = "grant_type=refresh_token&refresh_token=" + curToken.refresh_token;
 
-			HttpClient client = new HttpClient();
+			using HttpClient client = new HttpClient();
 			HttpRequestMessage message = new HttpRequestMessage(HttpMethod.Post, ServiceUrls()[0].Trim());
 			message.Headers.Add("Authorization", IdandSecret);
 			message.Headers.Add("Accept", "application/x-www-form-urlencoded");
@@ -145,7 +145,7 @@ namespace CloudReporter.Cloud
 			message.Content = body;
 			message.Content.Headers.Add("Content-Length", urlparams.Length.ToString());
 
-			HttpResponseMessage response = await client.SendAsync(message);
+			using HttpResponseMessage response = await client.SendAsync(message);
 
 			// Only a 200 replaces both tokens, since the response carries a new refresh token, and
 			// saves them. Other statuses leave the file untouched.
@@ -215,8 +215,8 @@ namespace CloudReporter.Cloud
 					return 1;
                 }
 
-			HttpClient client = new HttpClient();
-			HttpRequestMessage message = new HttpRequestMessage(HttpMethod.Post,Url+tenantId+Service);
+			using HttpClient client = new HttpClient();
+			using HttpRequestMessage message = new HttpRequestMessage(HttpMethod.Post,Url+tenantId+Service);
 				message.Headers.Add("Accept", "application/json");
 				message.Headers.Add("request-id", "1580132356949");
 				message.Headers.Add("Authorization", "Bearer " + curToken.access_token);
@@ -241,7 +241,7 @@ namespace CloudReporter.Cloud
 			content.Add(new StreamContent(File.OpenRead(FileName)), "file", FileName);
 			message.Content = (HttpContent)content;
 
-			HttpResponseMessage response = await client.SendAsync(message);
+			using HttpResponseMessage response = await client.SendAsync(message);
 			Console.WriteLine(response.StatusCode);
 			if (response.StatusCode == System.Net.HttpStatusCode.OK)
 			{
