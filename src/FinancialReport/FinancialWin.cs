@@ -297,7 +297,7 @@ namespace CloudReporter.FinancialReport
                             listView.Items.Add(item);
                         }
                     }
-                    else if (fields.Length > 1)
+                    else if (fields.Length > 2)
                     {
                         // For hourly data from other inputs, the second field is both read by EBCD
                         // and parsed as the amount. The third field is the row's text column.

@@ -90,10 +90,10 @@ namespace CloudReporter.ReportBoxes
 
             foreach (string line in aktReport.SalesData)
             {
-                // Lines are split on semicolons. Lines with more than two fields are data rows
+                // Lines are split on semicolons. Lines with more than three fields are data rows
                 // whose fields 0 to 3 fill the four columns; shorter lines are headings.
                 string[] split = line.Split(';');
-                if (split.Length > 2)
+                if (split.Length > 3)
                 {
                     EBCD summeEBCD = new EBCD();
                     EBCD steuerEBCD = new EBCD();
@@ -132,10 +132,10 @@ namespace CloudReporter.ReportBoxes
                 }
                 else
                 {
-                    // This is a heading row; its second field is drawn in bold Arial 13, black on
-                    // white.
+                    // This is a heading row; its second field, if any, is drawn in bold Arial 13,
+                    // black on white.
                     ListViewItem listWinItem = new ListViewItem(split[0]);
-                    listWinItem.SubItems.Add(split[1], Color.Black, Color.White, new Font("Arial", 13, FontStyle.Bold));
+                    if (split.Length > 1) listWinItem.SubItems.Add(split[1], Color.Black, Color.White, new Font("Arial", 13, FontStyle.Bold));
                     lView.Items.Add(listWinItem);
                 }
 
@@ -170,7 +170,7 @@ namespace CloudReporter.ReportBoxes
             foreach (string line in aktReport.SalesData)
             {
                 string[] split = line.Split(';');
-                if (split.Length > 2)
+                if (split.Length > 3)
                 {
                     EBCD summeEBCD = new EBCD();
                     EBCD steuerEBCD = new EBCD();
@@ -201,7 +201,7 @@ namespace CloudReporter.ReportBoxes
                 else
                 {
                     ListViewItem listWinItem = new ListViewItem(split[0]);
-                    listWinItem.SubItems.Add(split[1], Color.Black, Color.White, new Font("Arial", 13, FontStyle.Bold));
+                    if (split.Length > 1) listWinItem.SubItems.Add(split[1], Color.Black, Color.White, new Font("Arial", 13, FontStyle.Bold));
                     lView.Items.Add(listWinItem);
                 }
 

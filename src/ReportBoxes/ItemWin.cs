@@ -68,17 +68,17 @@ namespace CloudReporter.ReportBoxes
             foreach (string line in aktReport.SalesData)
             {
                 string[] split = line.Split(';');
-                if (split.Length > 2)
+                if (split.Length > 3)
                 {
                     EBCD summeEBCD = new EBCD();
                     EBCD steuerEBCD = new EBCD();
                     EBCD nachlassEBCD = new EBCD();
                     EBCD hbonEBCD = new EBCD();
-                    // Fields 4 and 5 are read only when the line has more than four fields;
+                    // Fields 4 and 5 are read only when the line has more than five fields;
                     // otherwise those two values stay as constructed.
                     summeEBCD.fromFormatedString(Encoding.ASCII.GetBytes(split[2]));
                     steuerEBCD.fromFormatedString(Encoding.ASCII.GetBytes(split[3]));
-                    if (split.Length > 4)
+                    if (split.Length > 5)
                     {
                         nachlassEBCD.fromFormatedString(Encoding.ASCII.GetBytes(split[4]));
                         hbonEBCD.fromFormatedString(Encoding.ASCII.GetBytes(split[5]));
@@ -195,7 +195,7 @@ namespace CloudReporter.ReportBoxes
             foreach (string line in aktReport.SalesData)
             {
                 string[] split = line.Split(';');
-                if (split.Length > 2)
+                if (split.Length > 3)
                 {
                     EBCD summeEBCD = new EBCD();
                     EBCD steuerEBCD = new EBCD();
@@ -203,7 +203,7 @@ namespace CloudReporter.ReportBoxes
                     EBCD hbonEBCD = new EBCD();
                     summeEBCD.fromFormatedString(Encoding.ASCII.GetBytes(split[2]));
                     steuerEBCD.fromFormatedString(Encoding.ASCII.GetBytes(split[3]));
-                    if (split.Length > 4)
+                    if (split.Length > 5)
                     {
                         nachlassEBCD.fromFormatedString(Encoding.ASCII.GetBytes(split[4]));
                         hbonEBCD.fromFormatedString(Encoding.ASCII.GetBytes(split[5]));
