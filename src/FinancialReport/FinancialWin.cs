@@ -370,7 +370,7 @@ namespace CloudReporter.FinancialReport
             using (StringFormat format = new StringFormat())
             {
                 format.Alignment = StringAlignment.Center;
-                using (Font font = new Font(FontFamily.GenericMonospace.ToString(), 12F))
+                using (Font font = new Font(FontFamily.GenericMonospace, 12F))
                 {
                     e.Graphics.FillRectangle(Brushes.LightGray, e.Bounds);
                     e.Graphics.DrawString(e.Header.Text, font, Brushes.Black, e.Bounds, format);

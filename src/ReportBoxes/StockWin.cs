@@ -220,7 +220,7 @@ namespace CloudReporter.ReportBoxes
 
                 // Draw the header text.
                 using (Font headerFont =
-                   new Font(System.Drawing.FontFamily.GenericMonospace.ToString(), 12))
+                   new Font(System.Drawing.FontFamily.GenericMonospace, 12))
                 {
                     e.Graphics.FillRectangle(Brushes.LightGray, e.Bounds);
                     e.Graphics.DrawString(e.Header.Text, headerFont,
