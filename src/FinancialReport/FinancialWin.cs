@@ -16,6 +16,8 @@ namespace CloudReporter.FinancialReport
     internal class FinancialWin
     {
         private GroupBox FinForm;
+        // One font for every title row, so refreshes do not leave a new font per row behind.
+        private static readonly Font TitleFont = new Font("Arial", 14F, FontStyle.Bold);
 
         /// <summary>
         /// Call this once per list view, because each call adds three more columns and another copy
@@ -126,7 +128,7 @@ namespace CloudReporter.FinancialReport
                             {
                                 // A title line's second field is shown in bold Arial 14, black on
                                 // white.
-                                titleItem.SubItems.Add(fields[1], Color.Black, Color.White, new Font("Arial", 14F, FontStyle.Bold));
+                                titleItem.SubItems.Add(fields[1], Color.Black, Color.White, TitleFont);
                             }
                             listView.Items.Add(titleItem);
                         }
@@ -254,7 +256,7 @@ namespace CloudReporter.FinancialReport
                             ListViewItem titleItem = new ListViewItem(fields[0]);
                             if (fields.Length > 1)
                             {
-                                titleItem.SubItems.Add(fields[1], Color.Black, Color.White, new Font("Arial", 14F, FontStyle.Bold));
+                                titleItem.SubItems.Add(fields[1], Color.Black, Color.White, TitleFont);
                             }
                             listView.Items.Add(titleItem);
                         }
@@ -337,7 +339,7 @@ namespace CloudReporter.FinancialReport
                         ListViewItem titleItem = new ListViewItem("             " + fields[0]);
                         if (fields.Length > 1)
                         {
-                            titleItem.SubItems.Add(fields[1], Color.Black, Color.White, new Font("Arial", 14F, FontStyle.Bold));
+                            titleItem.SubItems.Add(fields[1], Color.Black, Color.White, TitleFont);
                         }
                         listView.Items.Add(titleItem);
                     }
@@ -384,9 +386,12 @@ namespace CloudReporter.FinancialReport
             // centred in bold Arial 13. All other cells use the default text drawing.
             if ((e.ColumnIndex == 0) && e.Item.Text.StartsWith("    "))
             {
-                StringFormat format = new StringFormat();
-                format.Alignment = StringAlignment.Center;
-                e.Graphics.DrawString(e.Item.Text.Trim(), new Font("Arial", 13F, FontStyle.Bold), Brushes.Black, e.Bounds, format);
+                using (StringFormat format = new StringFormat())
+                using (Font font = new Font("Arial", 13F, FontStyle.Bold))
+                {
+                    format.Alignment = StringAlignment.Center;
+                    e.Graphics.DrawString(e.Item.Text.Trim(), font, Brushes.Black, e.Bounds, format);
+                }
             }
             else
             {

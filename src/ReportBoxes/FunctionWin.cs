@@ -18,6 +18,8 @@ namespace CloudReporter.ReportBoxes
     internal class FunctionWin
     {
         private GroupBox FinForm;
+        // One font for every heading row, so refreshes do not leave a new font per row behind.
+        private static readonly Font TitleFont = new Font("Arial", 13, FontStyle.Bold);
 
         public void Create(GroupBox finForm, int ReportNum)
         {
@@ -135,7 +137,7 @@ namespace CloudReporter.ReportBoxes
                     // This is a heading row; its second field, if any, is drawn in bold Arial 13,
                     // black on white.
                     ListViewItem listWinItem = new ListViewItem(split[0]);
-                    if (split.Length > 1) listWinItem.SubItems.Add(split[1], Color.Black, Color.White, new Font("Arial", 13, FontStyle.Bold));
+                    if (split.Length > 1) listWinItem.SubItems.Add(split[1], Color.Black, Color.White, TitleFont);
                     lView.Items.Add(listWinItem);
                 }
 
@@ -201,7 +203,7 @@ namespace CloudReporter.ReportBoxes
                 else
                 {
                     ListViewItem listWinItem = new ListViewItem(split[0]);
-                    if (split.Length > 1) listWinItem.SubItems.Add(split[1], Color.Black, Color.White, new Font("Arial", 13, FontStyle.Bold));
+                    if (split.Length > 1) listWinItem.SubItems.Add(split[1], Color.Black, Color.White, TitleFont);
                     lView.Items.Add(listWinItem);
                 }
 

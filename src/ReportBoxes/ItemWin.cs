@@ -18,6 +18,8 @@ namespace CloudReporter.ReportBoxes
     internal class ItemWin
     {
         private GroupBox FinForm;
+        // One font for every heading row, so refreshes do not leave a new font per row behind.
+        private static readonly Font TitleFont = new Font("Arial", 13, FontStyle.Bold);
 
         public void Create(GroupBox finForm, int ReportNum)
         {
@@ -161,7 +163,7 @@ namespace CloudReporter.ReportBoxes
                     ListViewItem listWinItem = new ListViewItem(split[0]);
                     if (split.Length>1)
                     {
-                        listWinItem.SubItems.Add(split[1], Color.Black, Color.White, new Font("Arial", 13, FontStyle.Bold));
+                        listWinItem.SubItems.Add(split[1], Color.Black, Color.White, TitleFont);
                     }
                     lView.Items.Add(listWinItem);
                 }
@@ -271,7 +273,7 @@ namespace CloudReporter.ReportBoxes
                     ListViewItem listWinItem = new ListViewItem(split[0]);
                     if (split.Length > 1)
                     {
-                        listWinItem.SubItems.Add(split[1], Color.Black, Color.White, new Font("Arial", 13, FontStyle.Bold));
+                        listWinItem.SubItems.Add(split[1], Color.Black, Color.White, TitleFont);
                     }
                     lView.Items.Add(listWinItem);
                 }

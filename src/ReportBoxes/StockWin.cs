@@ -20,6 +20,8 @@ namespace CloudReporter.ReportBoxes
     class StockWin
     {
         GroupBox FinForm;
+        // One font for every heading row, so refreshes do not leave a new font per row behind.
+        static readonly Font TitleFont = new Font("Arial", 13, FontStyle.Bold);
         /// <summary>
         /// Call this once per GroupBox. Every call adds the draw and resize handlers and three more
         /// columns. The GroupBox's first control must be a ListView, or the cast below throws.
@@ -124,7 +126,7 @@ namespace CloudReporter.ReportBoxes
                     // cell.
                     ListViewItem lvi = new ListViewItem(data[0]);
                     if (data.Length > 1)
-                        lvi.SubItems.Add(data[1], Color.Black, Color.White, new Font("Arial", 13, FontStyle.Bold));
+                        lvi.SubItems.Add(data[1], Color.Black, Color.White, TitleFont);
                     lv.Items.Add(lvi);
                 }
             }
@@ -203,7 +205,7 @@ namespace CloudReporter.ReportBoxes
                 {
                     ListViewItem lvi = new ListViewItem(data[0]);
                     if (data.Length > 1)
-                        lvi.SubItems.Add(data[1], Color.Black, Color.White, new Font("Arial", 13, FontStyle.Bold));
+                        lvi.SubItems.Add(data[1], Color.Black, Color.White, TitleFont);
                     lv.Items.Add(lvi);
                 }
             }
