@@ -106,14 +106,14 @@ namespace CloudReporter.ReportBoxes
 
                         decimalPlaces = decimalPlaces + 10;
                         decimalPlaces = decimalPlaces * -1;
-                        // The sign is written by hand in front of the positive value. The width
-                        // shrinks by one so the total length stays the same: -12 becomes -11, plus
-                        // one for the "-".
+                        // The sign is written by hand in front of the positive value, with a "0"
+                        // below one. The width shrinks by one so the total length stays the same:
+                        // -12 becomes -11, plus one for the "-".
                         if (sum < 0)
                         {
                             sum *= -1;
                             decimalPlaces = decimalPlaces + 1;
-                            if (sum > 0)
+                            if (sum >= 1)
                             {
                                 listWinItem.SubItems.Add("-" + String.Format("{0," + decimalPlaces + ":#.####}", sum));
                             }
@@ -231,7 +231,7 @@ namespace CloudReporter.ReportBoxes
                         {
                             sum *= -1;
                             decimalPlaces = decimalPlaces + 1;
-                            if (sum > 0)
+                            if (sum >= 1)
                             {
                                 listWinItem.SubItems.Add("-" + String.Format("{0," + decimalPlaces + ":#.####}", sum));
                             }
