@@ -67,7 +67,7 @@ namespace CloudReporter
             int.TryParse(configLine[15], out int autoSign);
             int.TryParse(configLine[16], out isAutoRetrivial);
             // Auto sign-on runs before the form is built and is skipped for input type 2.
-            if (autoSign == 1 && CurDataInput != 2)
+            if (autoSign == 1 && CurDataInput != INPUT_DIRECTLY)
             {
                 FileHandler fh  =new FileHandler();  
                 List<string> autoinput = fh.GetConfigFile("Cloud.CFG");
