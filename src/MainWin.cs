@@ -118,17 +118,17 @@ namespace CloudReporter
 				if (ReportDisplay >= 2)
 				{
 					backGoundLayout.RowStyles[0].SizeType = SizeType.Percent;
-					backGoundLayout.RowStyles[0].Height = (float)(backGoundLayout.Height / boxRows);
+					backGoundLayout.RowStyles[0].Height = backGoundLayout.Height / boxRows;
 				}
 				if (ReportDisplay >= 4)
 				{
 					backGoundLayout.RowStyles[1].SizeType = SizeType.Percent;
-					backGoundLayout.RowStyles[1].Height = (float)(backGoundLayout.Height / boxRows);
+					backGoundLayout.RowStyles[1].Height = backGoundLayout.Height / boxRows;
 				}
 				if (ReportDisplay >= 6)
 				{
 					backGoundLayout.RowStyles[2].SizeType = SizeType.Percent;
-					backGoundLayout.RowStyles[2].Height = (float)(backGoundLayout.Height / boxRows);
+					backGoundLayout.RowStyles[2].Height = backGoundLayout.Height / boxRows;
 				}
 				backGoundLayout.RowStyles[3].SizeType = SizeType.Percent;
 				backGoundLayout.RowStyles[3].Height = 20;
