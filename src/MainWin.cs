@@ -93,11 +93,6 @@ namespace CloudReporter
 			}
 			// An unparsable time leaves MinValue, shown as 00:00.
 			DateTime.TryParse(configLine[2], out startTime);
-			using (Graphics graphics = Graphics.FromHwnd(IntPtr.Zero))
-			{
-				float DotsPerInch = graphics.DpiX;
-				float factor = DotsPerInch / 96;
-			}
 			Rectangle screenBounds = Screen.FromControl(this).WorkingArea;
 			{
 				this.Height = 900;
