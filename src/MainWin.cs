@@ -844,7 +844,7 @@ namespace CloudReporter
 			}
 			else
 			{
-				new ReportPrint(subMenuItem.Name).StartPrint(ShopLabel.Text, 1);
+				new ReportPrint(subMenuItem.Name).StartPrint(ShopLabel.Text, PRINT_PAPER);
 			}
 		}
 
