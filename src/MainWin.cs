@@ -957,7 +957,7 @@ namespace CloudReporter
 			List<string> datevConfig = new FileHandler().GetConfigFile("Datev.cfg");
             if (datevConfig == null)
 			{
-                string strErrMsg = new DatevErrMsg().GetDatevErrorMsg(-10);
+                string strErrMsg = new DatevErrMsg().GetDatevErrorMsg(DatevErrMsg.CLOUD_ARCHIVE_ERROR_CONFIGUTATION_MISSING);
                 MessageBox.Show(strErrMsg, "Konfigurationsfehler", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
@@ -966,7 +966,7 @@ namespace CloudReporter
 			{
 				if (string.IsNullOrEmpty(line))
 				{
-					string strErrMsg = new DatevErrMsg().GetDatevErrorMsg(-10);
+					string strErrMsg = new DatevErrMsg().GetDatevErrorMsg(DatevErrMsg.CLOUD_ARCHIVE_ERROR_CONFIGUTATION_MISSING);
 					MessageBox.Show(strErrMsg, "Konfigurationsfehler", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return;
 				}
@@ -1007,9 +1007,9 @@ namespace CloudReporter
 			if (iret > 0)
 			{
 				// Any error other than 110 is reported as 200 when no tenant ID exists.
-				if(!DatevLogFile.existTenantID() && iret != 110)
+				if(!DatevLogFile.existTenantID() && iret != DatevErrMsg.CLOUD_ARCHIVE_ERROR_HTTP_MISSING_SUBSCRIPTION)
                 {
-					iret = 200; // Strstring id fehlt
+					iret = DatevErrMsg.CLOUD_ARCHIVE_ERROR_HTTP_NO_CUSTOMER; // Strstring id fehlt
                 }
                 DatevLogFile.CreateLogFileEntry(new DatevErrMsg().GetDatevErrorMsg(iret));
 				string strErrMsg = new DatevErrMsg().GetDatevErrorMsg(iret);
