@@ -367,7 +367,7 @@ namespace CloudReporter
 			}
 			else
 			{
-				MainShop.Company = LangHandler.GetFieldString(7);
+				MainShop.Company = LangHandler.GetFieldString(LangHandler.AllShops);
 				MainShop.ECRNo = 0;
 				MainShop.ShopNo = 0;
 			}
@@ -451,7 +451,7 @@ namespace CloudReporter
 				ShopsMenuItem.DropDownItems.Clear();
 				ToolStripMenuItem showAllShops = new ToolStripMenuItem();
 				showAllShops.Name = "All";
-				showAllShops.Text = LangHandler.GetFieldString(7);
+				showAllShops.Text = LangHandler.GetFieldString(LangHandler.AllShops);
 				ShopsMenuItem.DropDownItems.Add(showAllShops);
 			}
 			toolStripIndex = 0;
@@ -467,8 +467,8 @@ namespace CloudReporter
 					{
 						MainShopName = lastShopData.Company;
 						ToolStripMenuItem shopOverAll = new ToolStripMenuItem();
-						shopOverAll.Name = LangHandler.GetFieldString(62);
-						shopOverAll.Text = LangHandler.GetFieldString(62);
+						shopOverAll.Name = LangHandler.GetFieldString(LangHandler.AllTills);
+						shopOverAll.Text = LangHandler.GetFieldString(LangHandler.AllTills);
 						shopOverAll.Tag = lastShopData.API_Id;
 						(ShopsMenuItem.DropDownItems[toolStripIndex] as ToolStripMenuItem).DropDownItems.Add(shopOverAll);
 						shopOverAll.Click += new EventHandler(subMenu_ItemClick);
@@ -514,7 +514,7 @@ namespace CloudReporter
 			// MainShop is the list entry itself, so the ECRNo written here stays on that shop in
 			// ClientShops. 0 selects every register of the shop, and a register item stored with 0
 			// is raised to 1.
-			if (menuItem.Name == LangHandler.GetFieldString(62))
+			if (menuItem.Name == LangHandler.GetFieldString(LangHandler.AllTills))
 			{
 				MainShop.ECRNo = 0;
 			}
@@ -546,7 +546,7 @@ namespace CloudReporter
 			if (MainShop == null)
 			{
 				MainShop = new Shop();
-				MainShop.Company = LangHandler.GetFieldString(7);
+				MainShop.Company = LangHandler.GetFieldString(LangHandler.AllShops);
 				MainShop.ShopNo = 0;
 				MainShop.ECRNo = 0;
 			}
@@ -620,7 +620,7 @@ namespace CloudReporter
             if (MainShop == null)
             {
                 MainShop = new Shop();
-                MainShop.Company = LangHandler.GetFieldString(7);
+                MainShop.Company = LangHandler.GetFieldString(LangHandler.AllShops);
                 MainShop.ShopNo = 0;
                 MainShop.ECRNo = 0;
             }
@@ -713,7 +713,7 @@ namespace CloudReporter
 		{
 			// Fields 1 to 6 go to the controls in the order written; moving a line shifts every
 			// later text.
-			int i = 1;
+			int i = LangHandler.MainPos;
 			Auswahl.Text = LangHandler.GetFieldString(i++);
 			ShopsMenuItem.Text = LangHandler.GetFieldString(i++);
 			Datum.Text = LangHandler.GetFieldString(i++);
