@@ -791,13 +791,13 @@ namespace CloudReporter
 
 		private void eMailClientToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-            var exeDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "MailAccount.TXT");
+            var accountPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "MailAccount.TXT");
             FileStream fileStream;
-			if (File.Exists(exeDirectory))
+			if (File.Exists(accountPath))
 			{
 				// The file is read as Default-encoded text, decrypted, then parsed as JSON.
 				// Without the file the dialog opens empty.
-				fileStream = new FileStream(exeDirectory, FileMode.Open);
+				fileStream = new FileStream(accountPath, FileMode.Open);
 				byte[] bytes = new byte[fileStream.Length];
 				fileStream.Read(bytes, 0, bytes.Length);
 				fileStream.Close();
