@@ -1009,7 +1009,7 @@ namespace CloudReporter
 				// Any error other than 110 is reported as 200 when no tenant ID exists.
 				if(!DatevLogFile.existTenantID() && iret != DatevErrMsg.CLOUD_ARCHIVE_ERROR_HTTP_MISSING_SUBSCRIPTION)
                 {
-					iret = DatevErrMsg.CLOUD_ARCHIVE_ERROR_HTTP_NO_CUSTOMER; // Strstring id fehlt
+					iret = DatevErrMsg.CLOUD_ARCHIVE_ERROR_HTTP_NO_CUSTOMER; // Tenant id fehlt
                 }
                 DatevLogFile.CreateLogFileEntry(new DatevErrMsg().GetDatevErrorMsg(iret));
 				string strErrMsg = new DatevErrMsg().GetDatevErrorMsg(iret);
