@@ -116,11 +116,11 @@ namespace CloudReporter.Cloud
 						// Codes 81 to 89 (No Answer and the two connect errors) mark the
 						// connection as lost. Any other failure leaves IsConnected as it was, and
 						// the next shop is still tried.
-						if (iErr == 0)
+						if (iErr == ErrorCodes.ERROR_NONE)
 						{
 							new ReportHelper().DevideTempReport(curShop);
 						}
-						else if (iErr >= 81 && iErr < 90)
+						else if (iErr >= ErrorCodes.ERROR_NO_ANSWER && iErr < ErrorCodes.ERROR_CANCEL)
 						{
 							IsConnected = false;
 						}
@@ -168,10 +168,10 @@ namespace CloudReporter.Cloud
 						// not escape the quote.
 						string _dirrectory = "-d:\"" + Directory.GetCurrentDirectory() + "\\Berichte\\" + (curShop.ShopNo).ToString() + "\\" + (curShop.ECRNo).ToString() + "\\" + date.ToString("yyyyMMdd") + "\\Temp\\\\\" ";
 						int iErr = LoadFiles(parameter + _as + _dirrectory + _asDate+ curShop.Password);
-						if (iErr == 0)
+						if (iErr == ErrorCodes.ERROR_NONE)
 						{
 							new ReportHelper().CreateDailyReport(curShop, date);
-						}else if (iErr >= 81 && iErr<90 )
+						}else if (iErr >= ErrorCodes.ERROR_NO_ANSWER && iErr < ErrorCodes.ERROR_CANCEL)
                         {
 							IsConnected = false;
 						}
@@ -433,7 +433,7 @@ namespace CloudReporter.Cloud
 					string parameter = "-R:0031 ";
 					string _as = "-IP:" + curShop.API_Id + " ";
 					string _asFile = "-d:\"" + outFile + "FILE0031.KBF\" ";
-					if (LoadFiles(parameter + _as + _asFile + curShop.Password) == 0)
+					if (LoadFiles(parameter + _as + _asFile + curShop.Password) == ErrorCodes.ERROR_NONE)
 					{
 						try
 						{
