@@ -104,7 +104,7 @@ namespace CloudReporter.Cloud
 					if (IsTextAValidIPAddress(curShop.API_Id)&& IsConnected)
 					{
 						string parameter = "-X:0998 ";
-						string _as = "-IP:" + curShop.API_Id + " ";
+						string _asIP = "-IP:" + curShop.API_Id + " ";
 						// Example: shop 2, register 5 gives <cwd>\Berichte\2\5\<today as
 						// yyyyMMdd>\Temp\FILE0998.KRF, quoted so a folder with a space stays one
 						// argument. The trailing space separates it from the next argument.
@@ -112,7 +112,7 @@ namespace CloudReporter.Cloud
 						string _country = "-r:" + curShop.CountryCode + " ";
 						// Each argument ends in a space, and the password goes last with no
 						// prefix.
-						int iErr = LoadFiles(parameter + _as + _dirrectory + _country+ curShop.Password);
+						int iErr = LoadFiles(parameter + _asIP + _dirrectory + _country+ curShop.Password);
 						// Codes 81 to 89 (No Answer and the two connect errors) mark the
 						// connection as lost. Any other failure leaves IsConnected as it was, and
 						// the next shop is still tried.
@@ -160,14 +160,14 @@ namespace CloudReporter.Cloud
 					if (IsTextAValidIPAddress(curShop.API_Id) && IsConnected)
 					{
 						string parameter = "-Z:0025 ";
-						string _as = "-IP:" + curShop.API_Id + " ";
+						string _asIP = "-IP:" + curShop.API_Id + " ";
 						// The register takes the date as ddMMyyyy, while local folders use
 						// yyyyMMdd.
 						string _asDate = "-D:" + date.ToString("ddMMyyyy") + " ";
 						// Quoted as one argument; the closing backslash is doubled so that it does
 						// not escape the quote.
 						string _dirrectory = "-d:\"" + Directory.GetCurrentDirectory() + "\\Berichte\\" + (curShop.ShopNo).ToString() + "\\" + (curShop.ECRNo).ToString() + "\\" + date.ToString("yyyyMMdd") + "\\Temp\\\\\" ";
-						int iErr = LoadFiles(parameter + _as + _dirrectory + _asDate+ curShop.Password);
+						int iErr = LoadFiles(parameter + _asIP + _dirrectory + _asDate+ curShop.Password);
 						if (iErr == ErrorCodes.ERROR_NONE)
 						{
 							new ReportHelper().CreateDailyReport(curShop, date);
@@ -358,10 +358,10 @@ namespace CloudReporter.Cloud
 				Shop curShop = Shops.ClientShops[0];
 				string outFile = Directory.GetCurrentDirectory() + "\\FiskalDaten\\" + (curShop.ShopNo).ToString() + "\\" + date.ToString("yyyyMMdd");
 				string parameter ="-Z:0027 ";
-				string _as = "-IP:" + curShop.API_Id + " ";
+				string _asIP = "-IP:" + curShop.API_Id + " ";
 				string _asDate = "-D:" + date.ToString("ddMMyyyy") + " ";
 				string _dirrectory = "-d:\"" + outFile + "\\\\\" ";
-				iErr = LoadFiles(parameter + _as + _dirrectory + _asDate + curShop.Password);
+				iErr = LoadFiles(parameter + _asIP + _dirrectory + _asDate + curShop.Password);
 			}
 
 			return iErr;
@@ -375,10 +375,10 @@ namespace CloudReporter.Cloud
 				Shop curShop = Shops.ClientShops[0];
 				string outFile = Directory.GetCurrentDirectory() + "\\FiskalDaten\\" + (curShop.ShopNo).ToString() + "\\" + date.ToString("yyyyMMdd");
 				string parameter = "-Z:0026 ";
-				string _as = "-IP:" + curShop.API_Id + " ";
+				string _asIP = "-IP:" + curShop.API_Id + " ";
 				string _asDate = "-D:" + date.ToString("ddMMyyyy") + " ";
 				string _dirrectory = "-d:\"" + outFile + "\\\\\" ";
-				iErr = LoadFiles(parameter + _as + _dirrectory + _asDate + curShop.Password);
+				iErr = LoadFiles(parameter + _asIP + _dirrectory + _asDate + curShop.Password);
 			}
 
 			return iErr;
@@ -392,10 +392,10 @@ namespace CloudReporter.Cloud
 				Shop curShop = Shops.ClientShops[0];
 				string outFile = Directory.GetCurrentDirectory() + "\\FiskalDaten\\" + (curShop.ShopNo).ToString() + "\\" + date.ToString("yyyyMMdd");
 				string parameter = "-Z:0028 ";
-				string _as = "-IP:" + curShop.API_Id + " ";
+				string _asIP = "-IP:" + curShop.API_Id + " ";
 				string _asDate = "-D:" + date.ToString("ddMMyyyy") + " ";
 				string _dirrectory = "-d:\"" + outFile + "\\\\\" ";
-				iErr = LoadFiles(parameter + _as + _dirrectory + _asDate + curShop.Password);
+				iErr = LoadFiles(parameter + _asIP + _dirrectory + _asDate + curShop.Password);
 			}
 
 			return iErr;
@@ -431,9 +431,9 @@ namespace CloudReporter.Cloud
 				{
 					string outFile = Directory.GetCurrentDirectory() + "\\Berichte\\" + (curShop.ShopNo).ToString() + "\\" + (curShop.ECRNo).ToString() + "\\" + dateTime.ToString("yyyyMMdd") + "\\Temp\\";
 					string parameter = "-R:0031 ";
-					string _as = "-IP:" + curShop.API_Id + " ";
+					string _asIP = "-IP:" + curShop.API_Id + " ";
 					string _asFile = "-d:\"" + outFile + "FILE0031.KBF\" ";
-					if (LoadFiles(parameter + _as + _asFile + curShop.Password) == ErrorCodes.ERROR_NONE)
+					if (LoadFiles(parameter + _asIP + _asFile + curShop.Password) == ErrorCodes.ERROR_NONE)
 					{
 						try
 						{
