@@ -299,7 +299,6 @@ namespace CloudReporter.Cloud
         public SalesResponce _GetCloudReportFiles(int ReportNo, Shop shop)
         {
 
-            DateTime now = DateTime.Now;
             HttpClient httpClient = GetHttpClient();
             SalesResponce salesResponce = new SalesResponce();
 
@@ -334,14 +333,12 @@ namespace CloudReporter.Cloud
                 {
 
                 }
-                TimeSpan elapsed = DateTime.Now - now;
                 return salesResponce;
             }
         }
 
         public SalesResponce GetCloudReport(int ReportNo)
         {
-            DateTime now = DateTime.Now;
             HttpClient httpClient = GetHttpClient();
 
             SalesResponce salesResponce = new SalesResponce();
@@ -382,7 +379,6 @@ namespace CloudReporter.Cloud
                 {
 
                 }
-                TimeSpan elapsed = DateTime.Now - now;
                 return salesResponce;
             }
         }
@@ -394,7 +390,6 @@ namespace CloudReporter.Cloud
         /// </summary>
         public SalesResponce GetCloudJMem(int ReportNo, DateTime CurTime, Shop _shop)
         {
-            DateTime now = DateTime.Now;
             HttpClient httpClient = GetHttpClient();
 
             SalesResponce salesResponce = new SalesResponce();
@@ -430,7 +425,6 @@ namespace CloudReporter.Cloud
                 {
 
                 }
-                TimeSpan elapsed = DateTime.Now - now;
                 return salesResponce;
             }
         }
@@ -586,7 +580,6 @@ namespace CloudReporter.Cloud
             if (response.StatusCode == System.Net.HttpStatusCode.OK)
             {
                 var imageBytes = await response.Content.ReadAsByteArrayAsync();
-                string tempPath = Path.GetTempPath();
                 // Overwrites any existing temp file of that name. The returned full path is what
                 // callers open.
                 File.WriteAllBytes(Path.GetTempPath() + filename, imageBytes);
