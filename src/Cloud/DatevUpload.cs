@@ -239,7 +239,7 @@ namespace CloudReporter.Cloud
 
 			// The full path is sent as the part's file name.
 			content.Add(new StreamContent(File.OpenRead(FileName)), "file", FileName);
-			message.Content = (HttpContent)content;
+			message.Content = content;
 
 			using HttpResponseMessage response = await client.SendAsync(message);
 			Console.WriteLine(response.StatusCode);
