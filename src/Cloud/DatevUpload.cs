@@ -110,11 +110,11 @@ namespace CloudReporter.Cloud
 		public async Task<int> cloud_archive_state_load()
 		{
 			token curToken = new token();
-			string Dir = Directory.GetCurrentDirectory() + "\\Config\\archivestate.log";
+			string StateFile = Directory.GetCurrentDirectory() + "\\Config\\archivestate.log";
 
-			if (File.Exists(Dir))
+			if (File.Exists(StateFile))
 			{
-				foreach (string line in File.ReadLines(Dir))
+				foreach (string line in File.ReadLines(StateFile))
 				{
 					line.Trim();
 					curToken = JsonSerializer.Deserialize<token>(line.Trim()); ;
@@ -194,11 +194,11 @@ namespace CloudReporter.Cloud
 
 
 
-				string Dir = Directory.GetCurrentDirectory() + "\\Config\\archivestate.log";
+				string StateFile = Directory.GetCurrentDirectory() + "\\Config\\archivestate.log";
 
-				if (File.Exists(Dir))
+				if (File.Exists(StateFile))
 				{
-					foreach (string line in File.ReadLines(Dir))
+					foreach (string line in File.ReadLines(StateFile))
 					{
 						line.Trim();
 						curToken = JsonSerializer.Deserialize<token>(line.Trim()); ;
