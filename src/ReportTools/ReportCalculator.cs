@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CloudReporter.Reporter.Tools;
 using CloudReporter.Cloud;
+using CloudReporter.ReportBoxes;
 using static CloudReporter.Cloud.Shops;
 using System.IO;
 using static CloudReporter.Cloud.ClientHttp;
@@ -28,7 +29,7 @@ namespace CloudReporter.ReportTools
             DateTime FirstDay = new DateTime(FromDate.Year, FromDate.Month, 1);
             // Report number 111 selects the whole month of FromDate, for example days 1 to 29 of a
             // leap-year February.
-            if(ReportNo == 111)
+            if(ReportNo == BoxText.MonthlyFin)
             {
                 SdStart = 1;
                 SdEnd = DateTime.DaysInMonth(FromDate.Year, FromDate.Month);
@@ -154,7 +155,7 @@ namespace CloudReporter.ReportTools
             int SdStart = FromDate.Day;
             int SdEnd = SdStart + (ToDate.Date - FromDate.Date).Days;
             DateTime FirstDay = new DateTime(FromDate.Year, FromDate.Month, 1);
-            if (ReportNo == 112)
+            if (ReportNo == BoxText.MonthlyFunc)
             {
                 SdStart = 1;
                 SdEnd = DateTime.DaysInMonth(FromDate.Year, FromDate.Month);
@@ -245,7 +246,7 @@ namespace CloudReporter.ReportTools
             int SdStart = FromDate.Day;
             int SdEnd = SdStart + (ToDate.Date - FromDate.Date).Days;
             DateTime FirstDay = new DateTime(FromDate.Year, FromDate.Month, 1);
-            if (ReportNo == 114)
+            if (ReportNo == BoxText.MonthlyItem)
             {
                 SdStart = 1;
                 SdEnd = DateTime.DaysInMonth(FromDate.Year, FromDate.Month);
@@ -366,7 +367,7 @@ namespace CloudReporter.ReportTools
             int SdStart = FromDate.Day;
             int SdEnd = SdStart + (ToDate.Date - FromDate.Date).Days;
             DateTime FirstDay = new DateTime(FromDate.Year, FromDate.Month, 1);
-            if (ReportNo == 115)
+            if (ReportNo == BoxText.MonthlyDept)
             {
                 SdStart = 1;
                 SdEnd = DateTime.DaysInMonth(FromDate.Year, FromDate.Month);
@@ -471,7 +472,7 @@ namespace CloudReporter.ReportTools
             int SdStart = FromDate.Day;
             int SdEnd = SdStart + (ToDate.Date - FromDate.Date).Days;
             DateTime FirstDay = new DateTime(FromDate.Year, FromDate.Month, 1);
-            if (ReportNo == 116)
+            if (ReportNo == BoxText.MonthlyGroup)
             {
                 SdStart = 1;
                 SdEnd = DateTime.DaysInMonth(FromDate.Year, FromDate.Month);
@@ -573,7 +574,7 @@ namespace CloudReporter.ReportTools
             int SdStart = FromDate.Day;
             int SdEnd = SdStart + (ToDate.Date - FromDate.Date).Days;
             DateTime FirstDay = new DateTime(FromDate.Year, FromDate.Month, 1);
-            if (ReportNo == 117)
+            if (ReportNo == BoxText.MonthlyClerk)
             {
                 SdStart = 1;
                 SdEnd = DateTime.DaysInMonth(FromDate.Year, FromDate.Month);
