@@ -118,13 +118,13 @@ namespace CloudReporter.ReportTools
                 // The printed value is the sum of the Fin and Cur columns.
                 string outQty = AddValues(x.FinQty, x.CurQty, 4);
                 string outAmt = AddValues(x.FinAmt, x.CurAmt, 2);
-                int testRpTmp;//---we want to check if there is a value in the whole result set 
+                int testQty;//---we want to check if there is a value in the whole result set 
                 // Dropping the dot turns "0.0000" into 0, so a row is printed only when its summed
                 // quantity or amount is non-zero.
-                int.TryParse(outQty.Replace(".",""), out testRpTmp);
+                int.TryParse(outQty.Replace(".",""), out testQty);
                 int testValue;
                 int.TryParse(outAmt.Replace(".", ""), out testValue);
-                if (testRpTmp != 0 || testValue != 0)
+                if (testQty != 0 || testValue != 0)
                 {
                     string repLine = x.Description + ";" + outQty  + ";" + outAmt;
                     // Record 12 keeps its quantity but prints a blank amount column. A RecNo that
@@ -217,11 +217,11 @@ namespace CloudReporter.ReportTools
             {
                 string outQty = AddValues(x.FinQty, x.CurQty, 4);
                 string outAmt = AddValues(x.FinAmt, x.CurAmt, 2);
-                int testRpTmp;//---we want to check if there is a value in the whole result set 
-                int.TryParse(outQty.Replace(".", ""), out testRpTmp);
+                int testQty;//---we want to check if there is a value in the whole result set 
+                int.TryParse(outQty.Replace(".", ""), out testQty);
                 int testValue;
                 int.TryParse(outAmt.Replace(".", ""), out testValue);
-                if (testRpTmp != 0 || testValue != 0)
+                if (testQty != 0 || testValue != 0)
                 {
                     // The line leads with the key number. The key ID is not printed.
                     string repLine = x.KeyNo + ";" + x.Description + ";" + outQty + ";" + outAmt;
@@ -329,11 +329,11 @@ namespace CloudReporter.ReportTools
             {
                 string outQty = AddValues(repTmp.FinQty, repTmp.CurQty, 4);
                 string outAmt = AddValues(repTmp.FinAmt, repTmp.CurAmt, 2);
-                int testRpTmp;//---we want to check if there is a value in the whole result set 
-                int.TryParse(outQty.Replace(".", ""), out testRpTmp);
+                int testQty;//---we want to check if there is a value in the whole result set 
+                int.TryParse(outQty.Replace(".", ""), out testQty);
                 int testValue;
                 int.TryParse(outAmt.Replace(".", ""), out testValue);
-                if (testRpTmp != 0 || testValue != 0)
+                if (testQty != 0 || testValue != 0)
                 {
                     int preset;
                     int.TryParse(repTmp.PrcSft, out preset);
@@ -441,11 +441,11 @@ namespace CloudReporter.ReportTools
             {
                 string outQty = AddValues(repTmp.FinQty, repTmp.CurQty, 4);
                 string outAmt = AddValues(repTmp.FinAmt, repTmp.CurAmt, 2);
-                int testRpTmp;//---we want to check if there is a value in the whole result set 
-                int.TryParse(outQty.Replace(".", ""), out testRpTmp);
+                int testQty;//---we want to check if there is a value in the whole result set 
+                int.TryParse(outQty.Replace(".", ""), out testQty);
                 int testValue;
                 int.TryParse(outAmt.Replace(".", ""), out testValue);
-                if (testRpTmp != 0 || testValue != 0)
+                if (testQty != 0 || testValue != 0)
                 {
                     // A fixed " 0.00" is appended so that department lines have the same six
                     // columns as item lines.
@@ -544,11 +544,11 @@ namespace CloudReporter.ReportTools
             {
                 string outQty = AddValues(repTmp.FinQty, repTmp.CurQty, 4);
                 string outAmt = AddValues(repTmp.FinAmt, repTmp.CurAmt, 2);
-                int testRpTmp;//---we want to check if there is a value in the whole result set 
-                int.TryParse(outQty.Replace(".", ""), out testRpTmp);
+                int testQty;//---we want to check if there is a value in the whole result set 
+                int.TryParse(outQty.Replace(".", ""), out testQty);
                 int testValue;
                 int.TryParse(outAmt.Replace(".", ""), out testValue);
-                if (testRpTmp != 0 || testValue != 0)
+                if (testQty != 0 || testValue != 0)
                 {
                     // The fixed " 0.00" keeps the six-column layout of item lines.
                     string repLine = repTmp.RndCode + ";" + repTmp.Description + ";" + outQty + ";" + outAmt + ";" +
@@ -666,11 +666,11 @@ namespace CloudReporter.ReportTools
                 
                 string outQty = AddValues(repTmp.FinQty, repTmp.CurQty, 4);
                 string outAmt = AddValues(repTmp.FinAmt, repTmp.CurAmt, 2);
-                int testRpTmp;//---we want to check if there is a value in the whole result set 
-                int.TryParse(outQty.Replace(".", ""), out testRpTmp);
+                int testQty;//---we want to check if there is a value in the whole result set 
+                int.TryParse(outQty.Replace(".", ""), out testQty);
                 int testValue;
                 int.TryParse(outAmt.Replace(".", ""), out testValue);
-                if (testRpTmp != 0 || testValue != 0)
+                if (testQty != 0 || testValue != 0)
                 {
                     string repLine = " ;" + repTmp.Description + ";" + outQty + ";" + outAmt;
                     reportSlips.Add(repLine);
