@@ -700,8 +700,7 @@ namespace CloudReporter.ReportTools
             long destValue;
             long.TryParse(dest.Replace(".",""), out destValue);
             srcValue = srcValue + destValue;
-            EBCD sEBCD = new EBCD(srcValue);
-            return sEBCD.toFormatedDpString(DpCt, false);
+            return new EBCD(srcValue).toFormatedDpString(DpCt, false);
         }
 
         /// <summary>
