@@ -55,8 +55,8 @@ namespace CloudReporter.ReportTools
                 //if date start ist only one daym, means can be a new report on the same day
                 if (!Directory.Exists(Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\"))
                 {
-                    ClientOnline ui = new ClientOnline();
-                    ui.GetDailyReport(Main.GetStartTime(), shop);
+                    ClientOnline online = new ClientOnline();
+                    online.GetDailyReport(Main.GetStartTime(), shop);
 
                     // The start day's Temp folder is removed once the report has been fetched.
                     FileHandler.deleteDirectory(Directory.GetCurrentDirectory() + "\\Berichte\\" + shop.ShopNo.ToString() + "\\" + shop.ECRNo.ToString() + "\\" + Main.GetStartTime().ToString("yyyyMMdd") + "\\Temp\\");
@@ -1382,10 +1382,10 @@ namespace CloudReporter.ReportTools
             /// <summary>
             /// Folds the values of another record with the same hour and recNo into this one.
             /// </summary>
-            public void addValue(hourlyRec dst)
+            public void addValue(hourlyRec other)
             {
-                this.finQty.Add(dst.finQty);
-                this.finAmt.Add(dst.finAmt);
+                this.finQty.Add(other.finQty);
+                this.finAmt.Add(other.finAmt);
             }
         }
 
