@@ -84,10 +84,10 @@ namespace CloudReporter.ReportTools
             // The null ends the header loop in pd_PrintPage, so it must stay the last entry.
             HeaderToPrint.Add(null);
 
-            // Sized to the batch but filled only up to m. Unused slots stay null, and later loops
-            // stop at the first null.
+            // Sized to the batch but filled only up to reportCount. Unused slots stay null, and
+            // later loops stop at the first null.
             reportContents = new ReportContent[batchReports.Length];
-            int m = 0;
+            int reportCount = 0;
             DateTime startAt = Main.GetStartTime();
             DateTime endAt = Main.GetEndTime();
 
@@ -143,13 +143,13 @@ namespace CloudReporter.ReportTools
 
                 // report content
                 ReportContent report = new ReportContent();
-                reportContents[m] = report;
-                reportContents[m].ReportName = BoxText.getReportHeadDateText(reportID, startAt, endAt);
-                reportContents[m].ReportNo = reportID;
-                // The flag is read by batch position i, while the slot index m skips the reports
-                // left out above.
-                reportContents[m].isCSVPrint = batchCSV[i] == 1;
-                reportContents[m].CurDate = startAt;
+                reportContents[reportCount] = report;
+                reportContents[reportCount].ReportName = BoxText.getReportHeadDateText(reportID, startAt, endAt);
+                reportContents[reportCount].ReportNo = reportID;
+                // The flag is read by batch position i, while the slot index reportCount skips the
+                // reports left out above.
+                reportContents[reportCount].isCSVPrint = batchCSV[i] == 1;
+                reportContents[reportCount].CurDate = startAt;
 
                 // The header count picks the column layout in pd_PrintPage. Four titles give the
                 // four-column layout, REP_DAY_RECOVERY has its own, and any other count is read as
@@ -160,7 +160,7 @@ namespace CloudReporter.ReportTools
                     case BoxText.BOX_DAILY_CUMULATE:
                     case BoxText.BOX_MONTHLY_CUMULATE:
                     case BoxText.BOX_MONTHLY_SALESRECEIPT:
-                        reportContents[m].header = new List<string> { 
+                        reportContents[reportCount].header = new List<string> { 
                             LangHandler.GetFieldString(8), 
                             LangHandler.GetFieldString(9), 
                             LangHandler.GetFieldString(10)
@@ -170,7 +170,7 @@ namespace CloudReporter.ReportTools
                     case BoxText.BOX_SINGLE_CASHER:
                     case BoxText.BOX_MONTHLY_SINGLE_CASHER:
                     case BoxText.BOX_MONTHLY_CASHERS:
-                        reportContents[m].header = new List<string> { 
+                        reportContents[reportCount].header = new List<string> { 
                             LangHandler.GetFieldString(11), 
                             LangHandler.GetFieldString(8), 
                             LangHandler.GetFieldString(9),
@@ -196,7 +196,7 @@ namespace CloudReporter.ReportTools
                     case BoxText.BOX_MONTHLY_CREDIT_CARD:
                     case BoxText.BOX_MONTHLY_SCALES:
                     case BoxText.BOX_MONTHLY_DISCRETE:
-                        reportContents[m].header = new List<string> { 
+                        reportContents[reportCount].header = new List<string> { 
                             LangHandler.GetFieldString(12), 
                             LangHandler.GetFieldString(8), 
                             LangHandler.GetFieldString(9),
@@ -207,14 +207,14 @@ namespace CloudReporter.ReportTools
                     case BoxText.BOX_SINGLE_KIND_EXIT:
                     case BoxText.BOX_MONTHLY_SINGLE_KIND_ENTRY:
                     case BoxText.BOX_MONTHLY_SINGLE_KIND_EXIT:
-                        reportContents[m].header = new List<string> { 
+                        reportContents[reportCount].header = new List<string> { 
                             LangHandler.GetFieldString(61), 
                             LangHandler.GetFieldString(9),
                             LangHandler.GetFieldString(10)
                         };
                         break;
                     case BoxText.REP_DAY_RECOVERY:
-                        reportContents[m].header = new List<string> { 
+                        reportContents[reportCount].header = new List<string> { 
                             LangHandler.GetFieldString(12), 
                             LangHandler.GetFieldString(8), 
                             LangHandler.GetFieldString(9)
@@ -222,8 +222,8 @@ namespace CloudReporter.ReportTools
                         break;
                 }
 
-                reportContents[m].lines = response.SalesData;
-                m++;
+                reportContents[reportCount].lines = response.SalesData;
+                reportCount++;
             }
 
             foreach (ReportContent rc in reportContents)
@@ -236,14 +236,15 @@ namespace CloudReporter.ReportTools
                 if (rc.lines == null)
                     rc.lines = new string[1] { LangHandler.GetFieldString(13) };
 
-                // m starts as the number of reports, one page each, and gains one page per full 38
-                // lines. Example: reports of 10, 40 and 80 lines give 3 + 0 + 1 + 2 = 6 pages.
-                m += rc.lines.Length / MaxReportLines;
+                // reportCount starts as the number of reports, one page each, and gains one page
+                // per full 38 lines. Example: reports of 10, 40 and 80 lines give 3 + 0 + 1 + 2 = 6
+                // pages.
+                reportCount += rc.lines.Length / MaxReportLines;
                 if(rc.isCSVPrint)
                     files.Add(new ExcelHelper().CreateExcelFile(rc));
             }
 
-            MaxReportPage = m;
+            MaxReportPage = reportCount;
             // reportPage, reportLines and printPages are static and survive earlier runs, so
             // they are reset here.
             reportPage = 0;
