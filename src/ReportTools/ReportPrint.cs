@@ -253,10 +253,10 @@ namespace CloudReporter.ReportTools
             if (KindOfPrinting == Main.PRINT_PAPER)
             {
                 PrintDocument pd = new PrintDocument();
-                string desktopPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                string documentsPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                 pd.PrinterSettings = new System.Drawing.Printing.PrinterSettings()
                 {
-                    PrintFileName = System.IO.Path.Combine(desktopPath, "")
+                    PrintFileName = System.IO.Path.Combine(documentsPath, "")
                 };
 
                 PrintDialog pDialog = new PrintDialog();
@@ -275,7 +275,7 @@ namespace CloudReporter.ReportTools
             else
             {
                 string mailFileReport = "MailReport.pdf";
-                string desktopPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                string documentsPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                 PrintDocument pd = new PrintDocument();
                 // The PDF printer with PrintToFile set writes MailReport.pdf to the user's
                 // Documents folder without asking for a printer.
@@ -283,7 +283,7 @@ namespace CloudReporter.ReportTools
                 {
                     PrinterName = "Microsoft Print to PDF",
                     PrintToFile = true,
-                    PrintFileName = System.IO.Path.Combine(desktopPath, mailFileReport)
+                    PrintFileName = System.IO.Path.Combine(documentsPath, mailFileReport)
                 };
                 // damit mehrfach nicht fragt
                 if (System.IO.File.Exists(pd.PrinterSettings.PrintFileName))
@@ -296,7 +296,7 @@ namespace CloudReporter.ReportTools
                 pd.Dispose();
 
                 // The PDF is added after any spreadsheet files.
-                files.Add(System.IO.Path.Combine(desktopPath, mailFileReport));
+                files.Add(System.IO.Path.Combine(documentsPath, mailFileReport));
                 MailReceiver view = new MailReceiver(files);
                 view.WindowState = FormWindowState.Minimized;
                 view.Show();
