@@ -399,12 +399,12 @@ namespace CloudReporter.ReportTools
             pageLinesCount++;
             yp = y + pageLinesCount * printFont.GetHeight(ev.Graphics);
             Shop shop = Main.getCurShop();
-            string scc = shop.Company;
+            string companyLabel = shop.Company;
             // A non-zero till number is appended, e.g. "Nord" with ECRNo 3 becomes "Nord / 3".
             if (shop.ECRNo != 0)
-                scc += " / " + shop.ECRNo.ToString();
-            SizeF count2 = ev.Graphics.MeasureString(scc, printFont);
-            ev.Graphics.DrawString(scc, printFont, System.Drawing.Brushes.Black, ev.MarginBounds.Right - count2.Width, yp, new StringFormat());
+                companyLabel += " / " + shop.ECRNo.ToString();
+            SizeF count2 = ev.Graphics.MeasureString(companyLabel, printFont);
+            ev.Graphics.DrawString(companyLabel, printFont, System.Drawing.Brushes.Black, ev.MarginBounds.Right - count2.Width, yp, new StringFormat());
 
             pageLinesCount++;
             yp = y + pageLinesCount * printFont.GetHeight(ev.Graphics);
@@ -567,11 +567,11 @@ namespace CloudReporter.ReportTools
                         // nothing.
                         string[] splitt = lsp[dpos++].Trim().Split('.');
                         count1 = ev.Graphics.MeasureString(splitt[0], printFont);
-                        int ss1 = int.Parse(splitt[0]);
-                        int ss2 = int.Parse(splitt[1]);
-                        if (ss1 != 0 || ss2 != 0)
+                        int integerPart = int.Parse(splitt[0]);
+                        int fractionPart = int.Parse(splitt[1]);
+                        if (integerPart != 0 || fractionPart != 0)
                         {
-                            if (ss2 > 0)
+                            if (fractionPart > 0)
                             {
                                 ev.Graphics.DrawString(splitt[0] + "." + splitt[1], printFont, System.Drawing.Brushes.Black, lineCol_4 - count1.Width, yp, new StringFormat());
                             }
@@ -588,11 +588,11 @@ namespace CloudReporter.ReportTools
                         // Same amount rule as above, aligned at x + lineCol_3.
                         string[] splitt = lsp[dpos++].Trim().Split('.');
                         count1 = ev.Graphics.MeasureString(splitt[0], printFont);
-                        int ss1 = int.Parse(splitt[0]);
-                        int ss2 = int.Parse(splitt[1]);
-                        if (ss1 != 0 || ss2 != 0)
+                        int integerPart = int.Parse(splitt[0]);
+                        int fractionPart = int.Parse(splitt[1]);
+                        if (integerPart != 0 || fractionPart != 0)
                         {
-                            if (ss2 > 0)
+                            if (fractionPart > 0)
                             {
                                 ev.Graphics.DrawString(splitt[0] + "." + splitt[1], printFont, System.Drawing.Brushes.Black, x + lineCol_3 - count1.Width, yp, new StringFormat());
                             }
