@@ -32,7 +32,7 @@ namespace CloudReporter.FinancialReport
             {
                 // Input 2 reads every report through ClientOnline. Input 1 fetches the hourly
                 // report 311 as report files under number 10019 instead of through GetCloudReport.
-                if (Main.CurDataInput == 2)
+                if (Main.CurDataInput == Main.INPUT_DIRECTLY)
                 {
                     result = new ClientOnline().GetReport(ReportNum);
                 }
@@ -201,7 +201,7 @@ namespace CloudReporter.FinancialReport
         {
             ClientHttp.SalesResponce result;
             this.FinForm = finForm;
-            if (Main.CurDataInput == 2)
+            if (Main.CurDataInput == Main.INPUT_DIRECTLY)
             {
                 result = new ClientOnline().GetReport(ReportNum);
             }

@@ -19,7 +19,7 @@ namespace CloudReporter.ReportBoxes
             ClientHttp.SalesResponce result;
             FinForm = finForm;
             // With input 2 no request is sent, and a newly made response is used instead.
-            if (Main.CurDataInput == 2)
+            if (Main.CurDataInput == Main.INPUT_DIRECTLY)
             {
                 result = new ClientHttp.SalesResponce();
             }
@@ -90,7 +90,7 @@ namespace CloudReporter.ReportBoxes
         {
             ClientHttp.SalesResponce result;
             FinForm = finForm;
-            if (Main.CurDataInput == 2)
+            if (Main.CurDataInput == Main.INPUT_DIRECTLY)
             {
                 result = new ClientHttp.SalesResponce();
             }

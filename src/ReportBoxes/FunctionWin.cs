@@ -32,7 +32,7 @@ namespace CloudReporter.ReportBoxes
             {
                 // A CurDataInput of 2 reads from the online client; any other value reads from the
                 // cloud client.
-                aktReport = Main.CurDataInput == 2 ? new ClientOnline().GetReport(ReportNum) : new ClientHttp().GetCloudReport(ReportNum);
+                aktReport = Main.CurDataInput == Main.INPUT_DIRECTLY ? new ClientOnline().GetReport(ReportNum) : new ClientHttp().GetCloudReport(ReportNum);
             }
             else
             {
@@ -152,7 +152,7 @@ namespace CloudReporter.ReportBoxes
         public void Refresh(GroupBox finForm, int ReportNum)
         {
             this.FinForm = finForm;
-            ClientHttp.SalesResponce aktReport = Main.CurDataInput == 2 ? new ClientOnline().GetReport(ReportNum) : new ClientHttp().GetCloudReport(ReportNum);
+            ClientHttp.SalesResponce aktReport = Main.CurDataInput == Main.INPUT_DIRECTLY ? new ClientOnline().GetReport(ReportNum) : new ClientHttp().GetCloudReport(ReportNum);
             ListView lView = (ListView)this.FinForm.Controls[0];
 
 

@@ -28,7 +28,7 @@ namespace CloudReporter.ReportBoxes
 
             if (Main.isAutoRetrivial == 1)
             {
-                aktReport = Main.CurDataInput == 2 ? new ClientOnline().GetReport(ReportNum) : new ClientHttp().GetCloudReport(ReportNum);
+                aktReport = Main.CurDataInput == Main.INPUT_DIRECTLY ? new ClientOnline().GetReport(ReportNum) : new ClientHttp().GetCloudReport(ReportNum);
             }
             else
             {
@@ -178,7 +178,7 @@ namespace CloudReporter.ReportBoxes
         public void Refresh(GroupBox finForm, int ReportNum)
         {
             this.FinForm = finForm;
-            ClientHttp.SalesResponce aktReport = Main.CurDataInput == 2 ? new ClientOnline().GetReport(ReportNum) : new ClientHttp().GetCloudReport(ReportNum);
+            ClientHttp.SalesResponce aktReport = Main.CurDataInput == Main.INPUT_DIRECTLY ? new ClientOnline().GetReport(ReportNum) : new ClientHttp().GetCloudReport(ReportNum);
             ListView lView = (ListView)this.FinForm.Controls[0];
 
 
