@@ -36,7 +36,7 @@ namespace CloudReporter.FinancialReport
                 {
                     result = new ClientOnline().GetReport(ReportNum);
                 }
-                else if (Main.CurDataInput == 1 && ReportNum == 311)
+                else if (Main.CurDataInput == 1 && ReportNum == ReportBoxes.BoxText.HourlyFin)
                 {
                     result = new ClientHttp().GetCloudReportFiles(10019);
                 }
@@ -82,10 +82,10 @@ namespace CloudReporter.FinancialReport
                     int decimalPlaces;
                     string line = salesData[i];
                     string[] fields = line.Split(new char[] { ';' });
-                    // 0x137 is 311, the hourly report. Every other report uses label;amount;text
+                    // 311 is the hourly report. Every other report uses label;amount;text
                     // lines. In Create, hourly lines are shown only for input 1 and are skipped
                     // for any other input.
-                    if (ReportNum != 0x137)
+                    if (ReportNum != ReportBoxes.BoxText.HourlyFin)
                     {
                         // Lines with three or more fields are data rows, and shorter lines become
                         // title rows.
@@ -205,7 +205,7 @@ namespace CloudReporter.FinancialReport
             {
                 result = new ClientOnline().GetReport(ReportNum);
             }
-            else if (Main.CurDataInput == 1 && ReportNum == 311)
+            else if (Main.CurDataInput == 1 && ReportNum == ReportBoxes.BoxText.HourlyFin)
             {
                 result = new ClientHttp().GetCloudReportFiles(10019);
             }
@@ -225,7 +225,7 @@ namespace CloudReporter.FinancialReport
                     int decimalPlaces;
                     string line = salesData[i];
                     string[] fields = line.Split(new char[] { ';' });
-                    if (ReportNum != 0x137)
+                    if (ReportNum != ReportBoxes.BoxText.HourlyFin)
                     {
                         if (fields.Length > 2)
                         {

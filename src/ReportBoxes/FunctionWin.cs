@@ -46,9 +46,9 @@ namespace CloudReporter.ReportBoxes
                 LangHandler.GetFieldString(9),
                 LangHandler.GetFieldString(10)
             };
-            // Reports 17 and 117 (0x11 and 0x75) get a different first heading; the other three
-            // headings are shared.
-            if ((ReportNum == 0x11) || (ReportNum == 0x75))
+            // Reports 17 and 117 get a different first heading; the other three headings are
+            // shared.
+            if ((ReportNum == BoxText.DailyClerk) || (ReportNum == BoxText.MonthlyClerk))
             {
                 ListViewHead = new List<string> {
                     LangHandler.GetFieldString(12),
