@@ -51,9 +51,9 @@ namespace CloudReporter.FinancialReport
                 result.Success = false;
             }
             List<string> headers = new List<string>();
-            headers.Add(LangHandler.GetFieldString(8));
-            headers.Add(LangHandler.GetFieldString(9));
-            headers.Add(LangHandler.GetFieldString(10));
+            headers.Add(LangHandler.GetFieldString(LangHandler.Description));
+            headers.Add(LangHandler.GetFieldString(LangHandler.Quantity));
+            headers.Add(LangHandler.GetFieldString(LangHandler.Amount));
             // Controls[0] of the group box must be a ListView or this cast throws.
             ListView listView = (ListView) this.FinForm.Controls[0];
             listView.DrawColumnHeader += new DrawListViewColumnHeaderEventHandler(this.listView_DrawColumnHeader);
@@ -182,7 +182,7 @@ namespace CloudReporter.FinancialReport
             }
             else
             {
-                ListViewItem errorItem = new ListViewItem(LangHandler.GetFieldString(13));
+                ListViewItem errorItem = new ListViewItem(LangHandler.GetFieldString(LangHandler.NoFound));
                 errorItem.SubItems.Add(" ");
                 listView.Items.Add(errorItem);
             }
@@ -347,7 +347,7 @@ namespace CloudReporter.FinancialReport
             }
             else
             {
-                ListViewItem errorItem = new ListViewItem(LangHandler.GetFieldString(13));
+                ListViewItem errorItem = new ListViewItem(LangHandler.GetFieldString(LangHandler.NoFound));
                 errorItem.SubItems.Add(" ");
                 listView.Items.Add(errorItem);
             }

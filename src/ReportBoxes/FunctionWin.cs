@@ -41,20 +41,20 @@ namespace CloudReporter.ReportBoxes
             }
 
             List<string> ListViewHead = new List<string> {
-                LangHandler.GetFieldString(11),
-                LangHandler.GetFieldString(8),
-                LangHandler.GetFieldString(9),
-                LangHandler.GetFieldString(10)
+                LangHandler.GetFieldString(LangHandler.FuncCode),
+                LangHandler.GetFieldString(LangHandler.Description),
+                LangHandler.GetFieldString(LangHandler.Quantity),
+                LangHandler.GetFieldString(LangHandler.Amount)
             };
             // Reports 17 and 117 get a different first heading; the other three headings are
             // shared.
             if ((ReportNum == BoxText.DailyClerk) || (ReportNum == BoxText.MonthlyClerk))
             {
                 ListViewHead = new List<string> {
-                    LangHandler.GetFieldString(12),
-                    LangHandler.GetFieldString(8),
-                    LangHandler.GetFieldString(9),
-                    LangHandler.GetFieldString(10)
+                    LangHandler.GetFieldString(LangHandler.PluNo),
+                    LangHandler.GetFieldString(LangHandler.Description),
+                    LangHandler.GetFieldString(LangHandler.Quantity),
+                    LangHandler.GetFieldString(LangHandler.Amount)
                 };
             }
             // This assumes the ListView is the group box's first child, because ReportBox.Create
@@ -84,7 +84,7 @@ namespace CloudReporter.ReportBoxes
             // On failure only the placeholder text row is added, and no data line is read.
             if (aktReport.Success == false)
             {
-                ListViewItem lWItem = new ListViewItem(LangHandler.GetFieldString(13)); ;
+                ListViewItem lWItem = new ListViewItem(LangHandler.GetFieldString(LangHandler.NoFound)); ;
                 lWItem.SubItems.Add(" ");
                 lView.Items.Add(lWItem);
                 return;
@@ -162,7 +162,7 @@ namespace CloudReporter.ReportBoxes
             lView.Items.Clear();
             if (aktReport.Success == false)
             {
-                ListViewItem lWItem = new ListViewItem(LangHandler.GetFieldString(13)); ;
+                ListViewItem lWItem = new ListViewItem(LangHandler.GetFieldString(LangHandler.NoFound)); ;
                 lWItem.SubItems.Add(" ");
                 lView.Items.Add(lWItem);
                 return;

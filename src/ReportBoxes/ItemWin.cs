@@ -38,10 +38,10 @@ namespace CloudReporter.ReportBoxes
 
             // Here the first heading is always field 12, whatever the report number.
             List<string> ListViewHead = new List<string>();
-            ListViewHead.Add(LangHandler.GetFieldString(12));
-            ListViewHead.Add(LangHandler.GetFieldString(8));
-            ListViewHead.Add(LangHandler.GetFieldString(9));
-            ListViewHead.Add(LangHandler.GetFieldString(10));
+            ListViewHead.Add(LangHandler.GetFieldString(LangHandler.PluNo));
+            ListViewHead.Add(LangHandler.GetFieldString(LangHandler.Description));
+            ListViewHead.Add(LangHandler.GetFieldString(LangHandler.Quantity));
+            ListViewHead.Add(LangHandler.GetFieldString(LangHandler.Amount));
 
             ListView lView = (ListView)this.FinForm.Controls[0];
             lView.DrawColumnHeader += new DrawListViewColumnHeaderEventHandler(this.listView_DrawColumnHeader);
@@ -61,7 +61,7 @@ namespace CloudReporter.ReportBoxes
             this.SizeLastColumn(lView);            
             if (aktReport.Success == false)
             {
-                ListViewItem lWItem = new ListViewItem(LangHandler.GetFieldString(13)); ;
+                ListViewItem lWItem = new ListViewItem(LangHandler.GetFieldString(LangHandler.NoFound)); ;
                 lWItem.SubItems.Add(" ");
                 lView.Items.Add(lWItem);
                 return;
@@ -187,7 +187,7 @@ namespace CloudReporter.ReportBoxes
             lView.Items.Clear();
             if (aktReport.Success == false)
             {
-                ListViewItem lWItem = new ListViewItem(LangHandler.GetFieldString(13)); ;
+                ListViewItem lWItem = new ListViewItem(LangHandler.GetFieldString(LangHandler.NoFound)); ;
                 lWItem.SubItems.Add(" ");
                 lView.Items.Add(lWItem);
                 return;

@@ -38,9 +38,9 @@ namespace CloudReporter.ReportBoxes
                 sd = ch.GetCloudReport(ReportNum);
             }
             List<string> hdr = new List<string>();
-            hdr.Add(LangHandler.GetFieldString(12));
-            hdr.Add(LangHandler.GetFieldString(8));
-            hdr.Add(LangHandler.GetFieldString(9));
+            hdr.Add(LangHandler.GetFieldString(LangHandler.PluNo));
+            hdr.Add(LangHandler.GetFieldString(LangHandler.Description));
+            hdr.Add(LangHandler.GetFieldString(LangHandler.Quantity));
 
             var lv = (ListView)FinForm.Controls[0];
             lv.DrawColumnHeader += new DrawListViewColumnHeaderEventHandler(listView_DrawColumnHeader);
@@ -58,7 +58,7 @@ namespace CloudReporter.ReportBoxes
             // cell.
             if (!sd.Success)
             {
-                ListViewItem lvi = new ListViewItem(LangHandler.GetFieldString(13));
+                ListViewItem lvi = new ListViewItem(LangHandler.GetFieldString(LangHandler.NoFound));
                 lvi.SubItems.Add(" ");
                 lv.Items.Add(lvi);
                 return;
@@ -151,7 +151,7 @@ namespace CloudReporter.ReportBoxes
             lv.Items.Clear();
             if (!sd.Success)
             {
-                ListViewItem lvi = new ListViewItem(LangHandler.GetFieldString(13));
+                ListViewItem lvi = new ListViewItem(LangHandler.GetFieldString(LangHandler.NoFound));
                 lvi.SubItems.Add(" ");
                 lv.Items.Add(lvi);
                 return;

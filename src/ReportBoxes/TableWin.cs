@@ -37,9 +37,9 @@ namespace CloudReporter.ReportBoxes
             }
 
             List<string> hdr = new List<string>();
-            hdr.Add(LangHandler.GetFieldString(61));
-            hdr.Add(LangHandler.GetFieldString(9));
-            hdr.Add(LangHandler.GetFieldString(10));
+            hdr.Add(LangHandler.GetFieldString(LangHandler.TablePos));
+            hdr.Add(LangHandler.GetFieldString(LangHandler.Quantity));
+            hdr.Add(LangHandler.GetFieldString(LangHandler.Amount));
 
             var lv = (ListView)FinForm.Controls[0];
             lv.DrawColumnHeader += new DrawListViewColumnHeaderEventHandler(listView_DrawColumnHeader);
@@ -56,7 +56,7 @@ namespace CloudReporter.ReportBoxes
             // On failure the list shows only the localised message row.
             if (!sd.Success)
             {
-                ListViewItem lvi = new ListViewItem(LangHandler.GetFieldString(13));
+                ListViewItem lvi = new ListViewItem(LangHandler.GetFieldString(LangHandler.NoFound));
                 lvi.SubItems.Add(" ");
                 lv.Items.Add(lvi);
                 return;
@@ -145,7 +145,7 @@ namespace CloudReporter.ReportBoxes
             lv.Items.Clear();
             if (!sd.Success)
             {
-                ListViewItem lvi = new ListViewItem(LangHandler.GetFieldString(13));
+                ListViewItem lvi = new ListViewItem(LangHandler.GetFieldString(LangHandler.NoFound));
                 lvi.SubItems.Add(" ");
                 lv.Items.Add(lvi);
                 return;
