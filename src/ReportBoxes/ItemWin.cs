@@ -286,7 +286,7 @@ namespace CloudReporter.ReportBoxes
             using (StringFormat GridHeaderSF = new StringFormat())
             {
                 GridHeaderSF.Alignment = StringAlignment.Center;
-                using (Font fnt = new Font(FontFamily.GenericMonospace, (float)12.0))
+                using (Font fnt = new Font(FontFamily.GenericMonospace, 12.0f))
                 {
                     e.Graphics.FillRectangle(Brushes.LightGray, e.Bounds);
                     e.Graphics.DrawString(e.Header.Text, fnt, Brushes.Black, e.Bounds, GridHeaderSF);
