@@ -50,7 +50,7 @@ namespace CloudReporter.ReportBoxes
                                 pointNumber++;
                                 continue;
                             }
-                            chart.Series["Umsatz"].Points.AddXY(pointNumber.ToString(), new object[] { value.ToString() });
+                            chart.Series["Umsatz"].Points.AddXY(pointNumber.ToString(), new object[] { value });
                             pointNumber++;
                         }
                         return;
@@ -128,7 +128,7 @@ namespace CloudReporter.ReportBoxes
                                 pointNumber++;
                                 continue;
                             }
-                            chart.Series["Umsatz"].Points.AddXY(pointNumber.ToString(), new object[] { value.ToString() });
+                            chart.Series["Umsatz"].Points.AddXY(pointNumber.ToString(), new object[] { value });
                             pointNumber++;
                         }
                         break;
