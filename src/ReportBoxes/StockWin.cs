@@ -70,9 +70,6 @@ namespace CloudReporter.ReportBoxes
                 string[] data = s.Split(';');
                 if (data.Length > 2)
                 {
-                    EBCD Value = new EBCD();
-                    byte[] bt = Encoding.ASCII.GetBytes(data[2]);
-                    Value.fromFormatedString(bt);
                     ListViewItem lvi = new ListViewItem(data[0]);
                     lvi.SubItems.Add(data[1]);
                     decimal Val;
@@ -161,10 +158,6 @@ namespace CloudReporter.ReportBoxes
                 string[] data = s.Split(';');
                 if (data.Length > 2)
                 {
-                    EBCD VAT = new EBCD();
-                    EBCD Value = new EBCD();
-                    byte[] bt = Encoding.ASCII.GetBytes(data[2]);
-                    Value.fromFormatedString(bt);
                     ListViewItem lvi = new ListViewItem(data[0]);
                     lvi.SubItems.Add(data[1]);
                     decimal Val;
