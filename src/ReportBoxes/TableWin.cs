@@ -71,10 +71,8 @@ namespace CloudReporter.ReportBoxes
                     EBCD Value = new EBCD();
                     // Field 1 is the rate, which is parsed and formatted into the second column.
                     // Field 2 is only zero-checked and then shown as received.
-                    byte[] bt = Encoding.ASCII.GetBytes(data[1]);
-                    byte[] bt2 = Encoding.ASCII.GetBytes(data[2]);
-                    VAT.fromFormatedString(bt);
-                    Value.fromFormatedString(bt2);
+                    VAT.fromFormatedString(Encoding.ASCII.GetBytes(data[1]));
+                    Value.fromFormatedString(Encoding.ASCII.GetBytes(data[2]));
                     // A row whose value or rate is zero is dropped before anything is added.
                     if (Value.IsZero() || VAT.IsZero())
                         continue;
@@ -157,10 +155,8 @@ namespace CloudReporter.ReportBoxes
                 {
                     EBCD VAT = new EBCD();
                     EBCD Value = new EBCD();
-                    byte[] bt = Encoding.ASCII.GetBytes(data[1]);
-                    byte[] bt2 = Encoding.ASCII.GetBytes(data[2]);
-                    VAT.fromFormatedString(bt);
-                    Value.fromFormatedString(bt2);
+                    VAT.fromFormatedString(Encoding.ASCII.GetBytes(data[1]));
+                    Value.fromFormatedString(Encoding.ASCII.GetBytes(data[2]));
                     // Zero rows are skipped here as in Create.
                     if (Value.IsZero() || VAT.IsZero())
                         continue;
