@@ -81,9 +81,9 @@ namespace CloudReporter.ReportBoxes
                     {
                         Val = decimal.Parse(data[2], CultureInfo.InvariantCulture);
                     }
-                    catch (Exception ersl)
+                    catch (Exception ex)
                     {
-                        WriteException.ErrorLogging(ersl, s);
+                        WriteException.ErrorLogging(ex, s);
                     }
 
                     // Worked width: 4 decimal places gives 4 - 2 + 10 = 12, negated to -12, and 0
@@ -166,9 +166,9 @@ namespace CloudReporter.ReportBoxes
                     {
                         Val = decimal.Parse(data[2], CultureInfo.InvariantCulture);
                     }
-                    catch (Exception ersl)
+                    catch (Exception ex)
                     {
-                        WriteException.ErrorLogging(ersl, s);
+                        WriteException.ErrorLogging(ex, s);
                     }
 
                     // Same width and leading-zero rules as in Create.

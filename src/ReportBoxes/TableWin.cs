@@ -85,9 +85,9 @@ namespace CloudReporter.ReportBoxes
                     {
                         val = decimal.Parse(data[1], CultureInfo.InvariantCulture);
                     }
-                    catch (Exception ersl)
+                    catch (Exception ex)
                     {
-                        WriteException.ErrorLogging(ersl, s);
+                        WriteException.ErrorLogging(ex, s);
                     }
 
                     // Worked width: 2 decimal places gives 2 - 2 + 10 = 10, negated to -10, so the
@@ -167,9 +167,9 @@ namespace CloudReporter.ReportBoxes
                     {
                         val = decimal.Parse(data[1], CultureInfo.InvariantCulture);
                     }
-                    catch (Exception ersl)
+                    catch (Exception ex)
                     {
-                        WriteException.ErrorLogging(ersl, s);
+                        WriteException.ErrorLogging(ex, s);
                     }
 
                     // Same width and leading-zero rules as in Create.
