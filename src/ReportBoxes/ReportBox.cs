@@ -11,7 +11,7 @@ namespace CloudReporter.ReportBoxes
     /// </summary>
     internal class ReportBox
     {
-        private GroupBox Box2;
+        private GroupBox Box;
         private ListView ReportView;
         private Chart ReportChart;
         /// <summary>
@@ -20,9 +20,9 @@ namespace CloudReporter.ReportBoxes
         /// </summary>
         public void Create(GroupBox WinForm,int reportNo, DateTime start)
         {
-            this.Box2 = WinForm;
+            this.Box = WinForm;
 
-            this.Box2.Text = BoxText.getHeadDateText(reportNo, start, start);
+            this.Box.Text = BoxText.getHeadDateText(reportNo, start, start);
             // This switch picks the host control. It must run before the second switch, because
             // the filler classes take Controls[0] of the group box as their view.
             switch (reportNo)
@@ -67,7 +67,7 @@ namespace CloudReporter.ReportBoxes
                         // handlers rely on.
                         this.ReportView.Location = new Point(0x00, 0x0f);
                         this.ReportView.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-                        this.ReportView.Size = new Size(Box2.Width-3,Box2.Height-21);
+                        this.ReportView.Size = new Size(Box.Width-3,Box.Height-21);
                         // The selection stays visible when the view loses focus, and one full row
                         // is selected at a time.
                         this.ReportView.HideSelection = false;
@@ -76,7 +76,7 @@ namespace CloudReporter.ReportBoxes
                         this.ReportView.FullRowSelect = true;
                         this.ReportView.View = View.Details;
                         this.ReportView.Font = new Font("Arial", 12, FontStyle.Regular);
-                        Box2.Controls.Add(ReportView);
+                        Box.Controls.Add(ReportView);
                     }
                     break;
                 // Report 211 uses a column chart with a single "Umsatz" series in its own chart
@@ -86,7 +86,7 @@ namespace CloudReporter.ReportBoxes
                         this.ReportChart = new Chart();
                         this.ReportChart.Location = new Point(0x00, 0x0f);
                         this.ReportChart.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-                        this.ReportChart.Size = new Size(Box2.Width - 3, Box2.Height - 21);
+                        this.ReportChart.Size = new Size(Box.Width - 3, Box.Height - 21);
                         Series series = new Series("Umsatz");
                         series.ChartType = SeriesChartType.Column;
                         this.ReportChart.Series.Add(series);
@@ -94,7 +94,7 @@ namespace CloudReporter.ReportBoxes
                         series.ChartArea = ca.Name;
                         Legend legend = new Legend("Umsatz");
                         this.ReportChart.Legends.Add(legend);
-                        Box2.Controls.Add(this.ReportChart);
+                        Box.Controls.Add(this.ReportChart);
                     }
                     break;
                 // Reports 215 and 216 use a pie chart with a table legend docked on the right.
@@ -104,7 +104,7 @@ namespace CloudReporter.ReportBoxes
                         this.ReportChart = new Chart();
                         this.ReportChart.Location = new Point(0x00, 0x0f);
                         this.ReportChart.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-                        this.ReportChart.Size = new Size(Box2.Width - 3, Box2.Height - 21);
+                        this.ReportChart.Size = new Size(Box.Width - 3, Box.Height - 21);
                         Series series = new Series("Quantity");
                         series.ChartType = SeriesChartType.Pie;
                         this.ReportChart.Series.Add(series);
@@ -117,7 +117,7 @@ namespace CloudReporter.ReportBoxes
                         this.ReportChart.Legends[0].Alignment = StringAlignment.Center;
                         this.ReportChart.Legends[0].Title = "by Quantity";
                         this.ReportChart.Legends[0].BorderColor = Color.Black ;
-                        Box2.Controls.Add(this.ReportChart);
+                        Box.Controls.Add(this.ReportChart);
                     }
                     break;
             }
@@ -130,7 +130,7 @@ namespace CloudReporter.ReportBoxes
                 case 311:
                     {
                         FinancialReport.FinancialWin finWin = new FinancialReport.FinancialWin();
-                        finWin.Create(Box2,reportNo);
+                        finWin.Create(Box,reportNo);
                     }
                     break;
                 case 12:
@@ -139,7 +139,7 @@ namespace CloudReporter.ReportBoxes
                 case 117:
                     {
                         FunctionWin funWin = new FunctionWin();
-                        funWin.Create(Box2,reportNo);
+                        funWin.Create(Box,reportNo);
                     }
                     break;
                 case 14:
@@ -164,7 +164,7 @@ namespace CloudReporter.ReportBoxes
                 case 3114:
                     {
                         ItemWin itemWin = new ItemWin();
-                        itemWin.Create(Box2, reportNo);
+                        itemWin.Create(Box, reportNo);
                     }
                     break;
                 case 25:
@@ -173,26 +173,26 @@ namespace CloudReporter.ReportBoxes
                 case 1125:
                     {
                         TableWin tableWin = new TableWin();
-                        tableWin.Create(Box2, reportNo);
+                        tableWin.Create(Box, reportNo);
                     }
                     break;
                 case 64:
                     {
                         StockWin stockWin = new StockWin();
-                        stockWin.Create(Box2, reportNo);
+                        stockWin.Create(Box, reportNo);
                     }
                     break;
                 case 211:
                     {
                         DiagramWin diaWin = new DiagramWin();
-                        diaWin.Create(Box2, reportNo);
+                        diaWin.Create(Box, reportNo);
                     }
                     break;
                 case 215:
                 case 216:
                     {
                         DiagramWin diaWin = new ReportBoxes.DiagramWin();
-                        diaWin.Create(Box2, reportNo);
+                        diaWin.Create(Box, reportNo);
                     }
                     break;
                 // These report numbers get neither a control nor any content.
@@ -205,14 +205,14 @@ namespace CloudReporter.ReportBoxes
         }
 
         /// <summary>
-        /// Refresh only replaces content. Create must have run first on this instance, because Box2
+        /// Refresh only replaces content. Create must have run first on this instance, because Box
         /// and the host control come from there. New filler instances are made here; for
         /// FunctionWin and ItemWin the draw handlers stay bound to the instances made in Create.
         /// </summary>
         public void Refresh(int reportNo, DateTime start, DateTime end)
         {
             // Unlike Create, the heading shows the given start and end dates.
-            this.Box2.Text = BoxText.getHeadDateText(reportNo, start, end);
+            this.Box.Text = BoxText.getHeadDateText(reportNo, start, end);
             switch (reportNo)
             {
                 case 11:
@@ -220,7 +220,7 @@ namespace CloudReporter.ReportBoxes
                 case 311:
                     {
                         FinancialReport.FinancialWin finWin = new FinancialReport.FinancialWin();
-                        finWin.Refresh(Box2, reportNo);
+                        finWin.Refresh(Box, reportNo);
                     }
                     break;
                 case 12:
@@ -229,7 +229,7 @@ namespace CloudReporter.ReportBoxes
                 case 117:
                     {
                         FunctionWin funWin = new FunctionWin();
-                        funWin.Refresh(Box2, reportNo);
+                        funWin.Refresh(Box, reportNo);
                     }
                     break;
                 case 14:
@@ -254,7 +254,7 @@ namespace CloudReporter.ReportBoxes
                 case 3114:
                     {
                         ItemWin itemWin = new ItemWin();
-                        itemWin.Refresh(Box2, reportNo);
+                        itemWin.Refresh(Box, reportNo);
                     }
                     break;
                 case 25:
@@ -263,26 +263,26 @@ namespace CloudReporter.ReportBoxes
                 case 1125:
                     {
                         TableWin tableWin = new TableWin();
-                        tableWin.Refresh(Box2, reportNo);
+                        tableWin.Refresh(Box, reportNo);
                     }
                     break;
                 case 64:
                     {
                         StockWin stockWin = new StockWin();
-                        stockWin.Refresh(Box2, reportNo);
+                        stockWin.Refresh(Box, reportNo);
                     }
                     break;
                 case 211:
                     {
                         DiagramWin diaWin = new DiagramWin();
-                        diaWin.Refresh(Box2, reportNo);
+                        diaWin.Refresh(Box, reportNo);
                     }
                     break;
                 case 215:
                 case 216:
                     {
                         DiagramWin diaWin = new ReportBoxes.DiagramWin();
-                        diaWin.Refresh(Box2, reportNo);
+                        diaWin.Refresh(Box, reportNo);
                     }
                     break;
                 // These report numbers do nothing, as in Create.
