@@ -848,7 +848,7 @@ namespace CloudReporter.Reporter.Tools
                 char dat;
                 dat = (char)(IntData % 10);
                 IntData /= 10;
-                EBCDArea[j--] = (byte)(dat | ((IntData % 10 << 4) & 0xf0));
+                EBCDArea[j--] = (byte)(dat | ((IntData % 10 << 4) & MINUS));
                 IntData /= 10;
             }
             b_lshiftn(EBCDArea, AreaBytes / 2, DotPoint);
@@ -1203,7 +1203,7 @@ namespace CloudReporter.Reporter.Tools
         }
         private byte HI_DIGIT(byte c)
         {
-            return ((byte)((c & MINUS) >> 4 & 0x0f));
+            return ((byte)((c & MINUS) >> 4 & PLUS));
         }
         private byte LO_DIGIT(byte c)
         {
@@ -1445,17 +1445,17 @@ namespace CloudReporter.Reporter.Tools
             if ((dat1[0] & MINUS) == MINUS && (dat2[0] & MINUS) == 0)
             {
                 sign_fg = 1;
-                dat1[0] &= 0x0f;
+                dat1[0] &= PLUS;
             }
             else if ((dat1[0] & MINUS) == 0 && (dat2[0] & MINUS) == MINUS)
             {
                 sign_fg = 1;
-                dat2[0] &= 0x0f;
+                dat2[0] &= PLUS;
             }
             else
             {
-                dat1[0] &= 0x0f;
-                dat2[0] &= 0x0f;
+                dat1[0] &= PLUS;
+                dat2[0] &= PLUS;
             }
             dcptr1 = datlen1;
             b_clear_exe(work_area, dcptr1);
