@@ -1130,7 +1130,7 @@ namespace CloudReporter.Reporter.Tools
             if (b_zero_ck_exe(data, size) == 0)
                 return flg;
 
-            if ((uint)(data[0] & MINUS) == MINUS)
+            if ((data[0] & MINUS) == MINUS)
             {
                 data[0] &= PLUS;
                 return flg;
