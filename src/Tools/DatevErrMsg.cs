@@ -9,8 +9,7 @@ namespace CloudReporter.Tools
     internal class DatevErrMsg
     {
         /// <summary>
-        /// These values must stay equal to the numbers the archive reports. The table below repeats
-        /// them as literals rather than using these constants.
+        /// These values must stay equal to the numbers the archive reports.
         /// </summary>
         public const int CLOUD_ARCHIVE_ERROR_NOERROR = 0;
         public const int CLOUD_ARCHIVE_ERROR_INVALID_PARAMETER = 1;
@@ -57,40 +56,39 @@ namespace CloudReporter.Tools
         }
 
         /// <summary>
-        /// The 28 keys are literals, so changing a constant above leaves this table unchanged, and
-        /// both must be edited together. Entry order does not matter, except that for a duplicated
-        /// code only the first entry is ever returned.
+        /// Entry order does not matter, except that for a duplicated code only the first entry is
+        /// ever returned.
         /// </summary>
         private List<DatevErrorCodes> _ErrorCodes = new List<DatevErrorCodes>
         {
-            new DatevErrorCodes { ErrorCode = -10, ErrorMessage = "Konfigurationsdaten fehlen oder sind unvollständig" },
-            new DatevErrorCodes { ErrorCode = -18, ErrorMessage = "Es wurde nach keine Authorisierung durchgeführt!" },
-            new DatevErrorCodes { ErrorCode = -4, ErrorMessage = "Die Kassendaten sind bereits in das Kassenarchiv online übertragen worden. Weitere Informationen entnehmen Sie bitte dem Logfile in Ihrem Kassensystem." },
-            new DatevErrorCodes { ErrorCode = -5, ErrorMessage = "Keine Daten vorhanden" },
-            new DatevErrorCodes { ErrorCode = -3, ErrorMessage = "Kasse nicht erreichbar" },
-            new DatevErrorCodes { ErrorCode = -2, ErrorMessage = "Daten von Kasse ausstehend" },
-            new DatevErrorCodes { ErrorCode = -1, ErrorMessage = "Datenübertragung noch austehend" },
-            new DatevErrorCodes { ErrorCode = 0, ErrorMessage = "Die Daten wurden erfolgreich an das Kassenarchiv online übertragen." },
-            new DatevErrorCodes { ErrorCode = 1, ErrorMessage = "Ungültiger Eingabeparameter" },
-            new DatevErrorCodes { ErrorCode = 2, ErrorMessage = "Dateigröße konnte nicht ermittelt werden" },
-            new DatevErrorCodes { ErrorCode = 5, ErrorMessage = "Nicht genügend Arbeitsspeicher" },
-            new DatevErrorCodes { ErrorCode = 100, ErrorMessage = "Die Authentifizierung ist fehlgeschlagen. Bitte verbinden Sie Ihre Kasse erneut mit dem Kassenarchiv online." },
-            new DatevErrorCodes { ErrorCode = 101, ErrorMessage = "Authentifizierungsantwort aus dem Cloud-Archiv ist ungültig" },
-            new DatevErrorCodes { ErrorCode = 102, ErrorMessage = "Fehler beim Initialisieren der Authentifizierung" },
-            new DatevErrorCodes { ErrorCode = 103, ErrorMessage = "Fehler beim Senden einer HTTP-Anforderung" },
-            new DatevErrorCodes { ErrorCode = 104, ErrorMessage = "Ungültige Serverantwort während einer HTTP-Anforderung erhalten" },
-            new DatevErrorCodes { ErrorCode = 105, ErrorMessage = "Der Upload wurde von TseCloudArchiveProgressCallback abgebrochen" },
-            new DatevErrorCodes { ErrorCode = 106, ErrorMessage = "Für den Benutzer sind mehrere Mandanten registriert, aber derzeit wird nur einer von dieser Bibliothek unterstützt" },
-            new DatevErrorCodes { ErrorCode = 107, ErrorMessage = "Für den Benutzer sind keine Mandanten registriert, aber einer ist erforderlich" },
-            new DatevErrorCodes { ErrorCode = 108, ErrorMessage = "Der Benutzer hat den Zugriff auf der OAuth-Zustimmungsseite abgelehnt" },
-            new DatevErrorCodes { ErrorCode = 109, ErrorMessage = "Client-ID oder geheimer Clientschlüssel sind ungültig oder dürfen nicht auf den Server zugreifen" },
-            new DatevErrorCodes { ErrorCode = 110, ErrorMessage = "Für das Kassenarchiv online wurde noch kein Vertrag angelegt. Damit die Daten an das Kassenarchiv online gesendet werden können, führen Sie bitte die dazu notwendigen Schritte unter https://www.meinfiskal.de durch." },
-            new DatevErrorCodes { ErrorCode = 111, ErrorMessage = "Die Daten können nicht übertragen werden. Die maximale Dateigröße von 200 MB wurde überschritten. Weitere Informationen entnehmen Sie bitte dem Logfile in Ihrem Kassensystem" },
-            new DatevErrorCodes { ErrorCode = 112, ErrorMessage = "Metadaten für den Datei-Upload sind ungültig" },
-            new DatevErrorCodes { ErrorCode = 113, ErrorMessage = "Es wurde keine TSE mit der angegebenen Seriennummer gefunden" },
-            new DatevErrorCodes { ErrorCode = 114, ErrorMessage = "Die Kassendaten konnten nicht archiviert werden, da kein ausreichendes Kontingent an Kassenordner vorhanden ist. Auf der Startseite können Sie unter „weitere Kassenordner bestellen“ ein zusätzliches Kontingent buchen. Bitte versuchen Sie die Archivierung im Anschluss erneut." },
-            new DatevErrorCodes { ErrorCode = 115, ErrorMessage = "Die Kassendaten konnten nicht archiviert werden, da der Kassenordner im Kassenarchiv online deaktiviert ist. Um den Kassenordner zu aktivieren, melden Sie sich unter https://www.meinfiskal.de an." },
-            new DatevErrorCodes { ErrorCode = 200, ErrorMessage = "Für das Kassenarchiv online wurde noch kein Unternehmen angelegt. Damit die Daten an das Kassenarchiv online gesendet werden können, führen Sie bitte die dazu notwendigen Schritte unter https://www.datev.de/meinfiskal/ durch." },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_CONFIGUTATION_MISSING, ErrorMessage = "Konfigurationsdaten fehlen oder sind unvollständig" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_AUTHORISATION_MISSING, ErrorMessage = "Es wurde nach keine Authorisierung durchgeführt!" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_SENDED, ErrorMessage = "Die Kassendaten sind bereits in das Kassenarchiv online übertragen worden. Weitere Informationen entnehmen Sie bitte dem Logfile in Ihrem Kassensystem." },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_NO_FILE, ErrorMessage = "Keine Daten vorhanden" },
+            new DatevErrorCodes { ErrorCode = ECR_NO_CONNECT, ErrorMessage = "Kasse nicht erreichbar" },
+            new DatevErrorCodes { ErrorCode = ECR_DATA_MISSING, ErrorMessage = "Daten von Kasse ausstehend" },
+            new DatevErrorCodes { ErrorCode = ECR_DATA_NOT_SENDED, ErrorMessage = "Datenübertragung noch austehend" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_NOERROR, ErrorMessage = "Die Daten wurden erfolgreich an das Kassenarchiv online übertragen." },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_INVALID_PARAMETER, ErrorMessage = "Ungültiger Eingabeparameter" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_FILE_SIZE, ErrorMessage = "Dateigröße konnte nicht ermittelt werden" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_OUTOFMEM, ErrorMessage = "Nicht genügend Arbeitsspeicher" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_INVALID_AUTHENTICATION_TOKEN, ErrorMessage = "Die Authentifizierung ist fehlgeschlagen. Bitte verbinden Sie Ihre Kasse erneut mit dem Kassenarchiv online." },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_INVALID_AUTHENTICATION_RESPONSE, ErrorMessage = "Authentifizierungsantwort aus dem Cloud-Archiv ist ungültig" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_INIT_FAILED, ErrorMessage = "Fehler beim Initialisieren der Authentifizierung" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_HTTP_REQUEST_FAILED, ErrorMessage = "Fehler beim Senden einer HTTP-Anforderung" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_HTTP_INVALID_SERVER_RESPONSE, ErrorMessage = "Ungültige Serverantwort während einer HTTP-Anforderung erhalten" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_HTTP_UPLOAD_ABORTED_BY_CALLBACK, ErrorMessage = "Der Upload wurde von TseCloudArchiveProgressCallback abgebrochen" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_MULTIPLE_TENANTS, ErrorMessage = "Für den Benutzer sind mehrere Mandanten registriert, aber derzeit wird nur einer von dieser Bibliothek unterstützt" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_NO_TENANTS, ErrorMessage = "Für den Benutzer sind keine Mandanten registriert, aber einer ist erforderlich" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_USER_DECLINED_OAUTH_ACCESS, ErrorMessage = "Der Benutzer hat den Zugriff auf der OAuth-Zustimmungsseite abgelehnt" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_HTTP_INVALID_CLIENT_ID_OR_SECRET, ErrorMessage = "Client-ID oder geheimer Clientschlüssel sind ungültig oder dürfen nicht auf den Server zugreifen" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_HTTP_MISSING_SUBSCRIPTION, ErrorMessage = "Für das Kassenarchiv online wurde noch kein Vertrag angelegt. Damit die Daten an das Kassenarchiv online gesendet werden können, führen Sie bitte die dazu notwendigen Schritte unter https://www.meinfiskal.de durch." },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_HTTP_MAX_FILE_SIZE_EXCEEDED, ErrorMessage = "Die Daten können nicht übertragen werden. Die maximale Dateigröße von 200 MB wurde überschritten. Weitere Informationen entnehmen Sie bitte dem Logfile in Ihrem Kassensystem" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_HTTP_INVALID_METADATA, ErrorMessage = "Metadaten für den Datei-Upload sind ungültig" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_HTTP_TSE_SERIAL_NUMBER_NOT_FOUND, ErrorMessage = "Es wurde keine TSE mit der angegebenen Seriennummer gefunden" },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_HTTP_PAYMENT_REQUIRED, ErrorMessage = "Die Kassendaten konnten nicht archiviert werden, da kein ausreichendes Kontingent an Kassenordner vorhanden ist. Auf der Startseite können Sie unter „weitere Kassenordner bestellen“ ein zusätzliches Kontingent buchen. Bitte versuchen Sie die Archivierung im Anschluss erneut." },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_HTTP_CASH_REGISTER_FOLDER_DEACTIVATED, ErrorMessage = "Die Kassendaten konnten nicht archiviert werden, da der Kassenordner im Kassenarchiv online deaktiviert ist. Um den Kassenordner zu aktivieren, melden Sie sich unter https://www.meinfiskal.de an." },
+            new DatevErrorCodes { ErrorCode = CLOUD_ARCHIVE_ERROR_HTTP_NO_CUSTOMER, ErrorMessage = "Für das Kassenarchiv online wurde noch kein Unternehmen angelegt. Damit die Daten an das Kassenarchiv online gesendet werden können, führen Sie bitte die dazu notwendigen Schritte unter https://www.datev.de/meinfiskal/ durch." },
         };
 
         /// <summary>
