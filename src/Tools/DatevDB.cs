@@ -42,16 +42,16 @@ namespace CloudReporter.Tools
             public void Init(DateTime datetime)
             {
                 CurTime = datetime.ToFileTime();
-                Result = -2;
+                Result = DatevErrMsg.ECR_DATA_MISSING;
                 Timestamp = "--.--.----  --:--";
 
                 DSFinFileName = string.Empty;
                 DSFinTime = 0;
-                DSFinResult = -2;
+                DSFinResult = DatevErrMsg.ECR_DATA_MISSING;
                 DSFinError = 0;
                 TarFileName = string.Empty;
                 TarTime = 0;
-                TarResult = -2;
+                TarResult = DatevErrMsg.ECR_DATA_MISSING;
                 TarError = 0;
 
                 FinFileName = " ";
