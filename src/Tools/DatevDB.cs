@@ -128,9 +128,7 @@ namespace CloudReporter.Tools
         /// </summary>
         public void UpdateCurrentProtocol(transprotocol curtprotocol)
         {
-            transprotocol result = new transprotocol();
-
-            result = transresult.Find(x => x.CurTime == curtprotocol.CurTime);
+            transprotocol result = transresult.Find(x => x.CurTime == curtprotocol.CurTime);
             if(result != null)
             {
                 result.TarResult = curtprotocol.TarResult;
