@@ -111,8 +111,8 @@ namespace CloudReporter.Views
             tillComboBox.SelectedItem = tillComboBox.Items[ShopNo].ToString();
             tillGroupBox.Text = tillComboBox.SelectedItem.ToString();
             tillNameTextBox.Text = tillComboBox.SelectedItem.ToString();
-            ipEntryBox.Text = ShopConfigs[ShopNo].IPAdress.ToString();
-            keyIDTextBox.Text = ShopConfigs[ShopNo].KeyID.ToString();
+            ipEntryBox.Text = ShopConfigs[ShopNo].IPAdress;
+            keyIDTextBox.Text = ShopConfigs[ShopNo].KeyID;
             tillComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
             // Subscribed only after the first selection, so setting SelectedItem above does not
             // run the handler.
@@ -240,8 +240,8 @@ namespace CloudReporter.Views
             // The name box takes the combo text, so a new till starts with "------" as its name.
             tillGroupBox.Text = tillComboBox.SelectedItem.ToString();
             tillNameTextBox.Text = tillComboBox.SelectedItem.ToString();
-            ipEntryBox.Text = ShopConfigs[ShopNo].IPAdress.ToString();
-            keyIDTextBox.Text = ShopConfigs[ShopNo].KeyID.ToString();
+            ipEntryBox.Text = ShopConfigs[ShopNo].IPAdress;
+            keyIDTextBox.Text = ShopConfigs[ShopNo].KeyID;
             checkedListBox.SetItemChecked(0, ShopConfigs[ShopNo].Sunday);
             checkedListBox.SetItemChecked(1, ShopConfigs[ShopNo].Monday);
             checkedListBox.SetItemChecked(2, ShopConfigs[ShopNo].Tuesday);
