@@ -161,9 +161,9 @@ namespace CloudReporter.ReportTools
                     case BoxText.BOX_MONTHLY_CUMULATE:
                     case BoxText.BOX_MONTHLY_SALESRECEIPT:
                         reportContents[reportCount].header = new List<string> { 
-                            LangHandler.GetFieldString(8), 
-                            LangHandler.GetFieldString(9), 
-                            LangHandler.GetFieldString(10)
+                            LangHandler.GetFieldString(LangHandler.Description), 
+                            LangHandler.GetFieldString(LangHandler.Quantity), 
+                            LangHandler.GetFieldString(LangHandler.Amount)
                         };
                         break;
                     case BoxText.BOX_STAFF_SELLING:
@@ -171,10 +171,10 @@ namespace CloudReporter.ReportTools
                     case BoxText.BOX_MONTHLY_SINGLE_CASHER:
                     case BoxText.BOX_MONTHLY_CASHERS:
                         reportContents[reportCount].header = new List<string> { 
-                            LangHandler.GetFieldString(11), 
-                            LangHandler.GetFieldString(8), 
-                            LangHandler.GetFieldString(9),
-                            LangHandler.GetFieldString(10)
+                            LangHandler.GetFieldString(LangHandler.FuncCode), 
+                            LangHandler.GetFieldString(LangHandler.Description), 
+                            LangHandler.GetFieldString(LangHandler.Quantity),
+                            LangHandler.GetFieldString(LangHandler.Amount)
                         };
                         break;
                     case BoxText.BOX_HALL_PRODUCTS:
@@ -197,10 +197,10 @@ namespace CloudReporter.ReportTools
                     case BoxText.BOX_MONTHLY_SCALES:
                     case BoxText.BOX_MONTHLY_DISCRETE:
                         reportContents[reportCount].header = new List<string> { 
-                            LangHandler.GetFieldString(12), 
-                            LangHandler.GetFieldString(8), 
-                            LangHandler.GetFieldString(9),
-                            LangHandler.GetFieldString(10)
+                            LangHandler.GetFieldString(LangHandler.PluNo), 
+                            LangHandler.GetFieldString(LangHandler.Description), 
+                            LangHandler.GetFieldString(LangHandler.Quantity),
+                            LangHandler.GetFieldString(LangHandler.Amount)
                         };
                         break;
                     case BoxText.BOX_SINGLE_KIND_ENTRY:
@@ -208,16 +208,16 @@ namespace CloudReporter.ReportTools
                     case BoxText.BOX_MONTHLY_SINGLE_KIND_ENTRY:
                     case BoxText.BOX_MONTHLY_SINGLE_KIND_EXIT:
                         reportContents[reportCount].header = new List<string> { 
-                            LangHandler.GetFieldString(61), 
-                            LangHandler.GetFieldString(9),
-                            LangHandler.GetFieldString(10)
+                            LangHandler.GetFieldString(LangHandler.TablePos), 
+                            LangHandler.GetFieldString(LangHandler.Quantity),
+                            LangHandler.GetFieldString(LangHandler.Amount)
                         };
                         break;
                     case BoxText.REP_DAY_RECOVERY:
                         reportContents[reportCount].header = new List<string> { 
-                            LangHandler.GetFieldString(12), 
-                            LangHandler.GetFieldString(8), 
-                            LangHandler.GetFieldString(9)
+                            LangHandler.GetFieldString(LangHandler.PluNo), 
+                            LangHandler.GetFieldString(LangHandler.Description), 
+                            LangHandler.GetFieldString(LangHandler.Quantity)
                         };
                         break;
                 }
@@ -234,7 +234,7 @@ namespace CloudReporter.ReportTools
 
                 // A report without data still gets a page, carrying the text of field string 13.
                 if (rc.lines == null)
-                    rc.lines = new string[1] { LangHandler.GetFieldString(13) };
+                    rc.lines = new string[1] { LangHandler.GetFieldString(LangHandler.NoFound) };
 
                 // reportCount starts as the number of reports, one page each, and gains one page
                 // per full 38 lines. Example: reports of 10, 40 and 80 lines give 3 + 0 + 1 + 2 = 6
