@@ -121,7 +121,7 @@ namespace CloudReporter.Views
             checkedListBox.Items.Clear();
             // Replaces the designer day names. Indexes 0 to 6 must stay Sunday to Saturday to
             // match the flags.
-            checkedListBox.Items.AddRange(LangHandler.GetListFieldString(72,78).ToArray());
+            checkedListBox.Items.AddRange(LangHandler.GetListFieldString(LangHandler.Sunday, LangHandler.Saturday).ToArray());
             checkedListBox.SetItemChecked(0, ShopConfigs[ShopNo].Sunday);
             checkedListBox.SetItemChecked(1, ShopConfigs[ShopNo].Monday);
             checkedListBox.SetItemChecked(2, ShopConfigs[ShopNo].Tuesday);
