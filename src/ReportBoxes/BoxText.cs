@@ -25,41 +25,33 @@ namespace CloudReporter.ReportBoxes
         public const int DailyFunc = 12;
         public const int MonthlyFunc = 112;
         public const int DailyItem = 14;
-        /// <summary>
-        /// The hex constants equal the decimal numbers used in the switches: 0x72 is 114, 0x7de is
-        /// 2014, 0x842 is 2114, 0xd6 is 214, 0x13a is 314, 0x19e is 414 and 0x202 is 514.
-        /// </summary>
-        public const int MonthlyItem = 0x72;
+        public const int MonthlyItem = 114;
         public const int DailyItemName = 1014;
         public const int MonthlyItemName = 1114;
-        public const int DailyItemWGR = 0x7de;
-        public const int MonthlyItemWGR = 0x842;
+        public const int DailyItemWGR = 2014;
+        public const int MonthlyItemWGR = 2114;
         public const int DailyItemGroup = 3014;
         public const int MonthlyItemGroup = 3114;
-        public const int DailyTopQTY = 0xd6;
+        public const int DailyTopQTY = 214;
         public const int MonthlyTopQTY = 1214;
-        public const int DailyTopAMT = 0x13a;
+        public const int DailyTopAMT = 314;
         public const int MonthlyTopAMT = 1314;
-        public const int DailyItemByTime = 0x19e;
+        public const int DailyItemByTime = 414;
         public const int MonthlyItemByTime = 1414;
-        public const int DailyTimeByItem = 0x202;
+        public const int DailyTimeByItem = 514;
         public const int MonthlyTimeByItem = 1514;
         public const int DailyDept = 15;
-        /// <summary>
-        /// 0x73 is 115, 0xd7 is 215, 0x10 is 16, 0x74 is 116, 0xd8 is 216, 0x11 is 17, 0x75 is 117,
-        /// 0x19 is 25, 0x7d is 125, 0x401 is 1025 and 0x465 is 1125.
-        /// </summary>
-        public const int MonthlyDept = 0x73;
-        public const int DiagramDept = 0xd7;
-        public const int DailyGroup = 0x10;
-        public const int MonthlyGroup = 0x74;
-        public const int DiagramGroup = 0xd8;
-        public const int DailyClerk = 0x11;
-        public const int MonthlyClerk = 0x75;
-        public const int DailyTableAmount = 0x19;
-        public const int MonthlyTableAmount = 0x7d;
-        public const int DailyTableTime = 0x401;
-        public const int MonthlyTableTime = 0x465;
+        public const int MonthlyDept = 115;
+        public const int DiagramDept = 215;
+        public const int DailyGroup = 16;
+        public const int MonthlyGroup = 116;
+        public const int DiagramGroup = 216;
+        public const int DailyClerk = 17;
+        public const int MonthlyClerk = 117;
+        public const int DailyTableAmount = 25;
+        public const int MonthlyTableAmount = 125;
+        public const int DailyTableTime = 1025;
+        public const int MonthlyTableTime = 1125;
         public const int StockReport = 64;
 
         /// <summary>
