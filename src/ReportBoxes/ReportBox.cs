@@ -65,7 +65,7 @@ namespace CloudReporter.ReportBoxes
                         // 21 pixels smaller than the box: a 400 by 300 box gives 397 by 279.
                         // Anchoring to all sides keeps it sized with the box, which the resize
                         // handlers rely on.
-                        this.ReportView.Location = new Point(0x00, 0x0f);
+                        this.ReportView.Location = new Point(0, 15);
                         this.ReportView.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
                         this.ReportView.Size = new Size(Box.Width-3,Box.Height-21);
                         // The selection stays visible when the view loses focus, and one full row
@@ -84,7 +84,7 @@ namespace CloudReporter.ReportBoxes
                 case 211:
                     {
                         this.ReportChart = new Chart();
-                        this.ReportChart.Location = new Point(0x00, 0x0f);
+                        this.ReportChart.Location = new Point(0, 15);
                         this.ReportChart.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
                         this.ReportChart.Size = new Size(Box.Width - 3, Box.Height - 21);
                         Series series = new Series("Umsatz");
@@ -102,7 +102,7 @@ namespace CloudReporter.ReportBoxes
                 case 216:
                     {
                         this.ReportChart = new Chart();
-                        this.ReportChart.Location = new Point(0x00, 0x0f);
+                        this.ReportChart.Location = new Point(0, 15);
                         this.ReportChart.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
                         this.ReportChart.Size = new Size(Box.Width - 3, Box.Height - 21);
                         Series series = new Series("Quantity");
