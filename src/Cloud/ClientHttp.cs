@@ -284,8 +284,6 @@ namespace CloudReporter.Cloud
                 }
             }
 
-            ReportHelper.CreateHourlyReport(lSalesData);
-
             responce.SalesData = ReportHelper.CreateHourlyReport(lSalesData);
 
             return responce;
