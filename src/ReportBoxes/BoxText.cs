@@ -107,41 +107,41 @@ namespace CloudReporter.ReportBoxes
             string retString = string.Empty;
             switch (reportNo)
             {
-                case 11: retString = LangHandler.GetFieldString(26); break; // Financial day report
-                case 111: retString = LangHandler.GetFieldString(27); break; // Financial month report
-                case 211: retString = LangHandler.GetFieldString(28); break; // Net sales
-                case 311: retString = LangHandler.GetFieldString(29); break; // Hourly report
-                case 12: retString = LangHandler.GetFieldString(30); break; // Functions day report
-                case 112: retString = LangHandler.GetFieldString(31); break; // Functions month report
-                case 14: retString = LangHandler.GetFieldString(32); break; // Item sales day report
-                case 114: retString = LangHandler.GetFieldString(33); break; // Item sales month report
-                case 1014: retString = LangHandler.GetFieldString(34); break; // Item by name day report
-                case 1114: retString = LangHandler.GetFieldString(35); break; // Item by name month
-                case 2014: retString = LangHandler.GetFieldString(36); break; // Item by WGR day
-                case 2114: retString = LangHandler.GetFieldString(37); break; // Item by WGR month
-                case 3014: retString = LangHandler.GetFieldString(38); break; // Item by WGD day
-                case 3114: retString = LangHandler.GetFieldString(39); break; // Item by WGD month
-                case 214: retString = LangHandler.GetFieldString(40); break; // Top by QTY day
-                case 1214: retString = LangHandler.GetFieldString(41); break; // Top by QTY month
-                case 314: retString = LangHandler.GetFieldString(42); break; // Top by AMT day
-                case 1314: retString = LangHandler.GetFieldString(43); break; // Top by AMT month
-                case 414: retString = LangHandler.GetFieldString(44); break; // Item by time day
-                case 1414: retString = LangHandler.GetFieldString(45); break; // Item by time month
-                case 514: retString = LangHandler.GetFieldString(46); break; //Time by item day
-                case 1514: retString = LangHandler.GetFieldString(47); break; //Time by item month
-                case 15: retString = LangHandler.GetFieldString(48); break; //department day
-                case 115: retString = LangHandler.GetFieldString(49); break; //department month
-                case 215: retString = LangHandler.GetFieldString(50); break; //diagrrm department
-                case 16: retString = LangHandler.GetFieldString(51); break; //group day
-                case 116: retString = LangHandler.GetFieldString(52); break; //group month
-                case 216: retString = LangHandler.GetFieldString(53); break; //diagram group
-                case 17: retString = LangHandler.GetFieldString(54); break; //clerk day
-                case 117: retString = LangHandler.GetFieldString(55); break; //clerk month
-                case 25: retString = LangHandler.GetFieldString(56); break; //top table by amount daily
-                case 125: retString = LangHandler.GetFieldString(57); break; //top table by amount monthly
-                case 1025: retString = LangHandler.GetFieldString(58); break; //table by time daily
-                case 1125: retString = LangHandler.GetFieldString(59); break; //table by time monthly
-                case 64: retString = LangHandler.GetFieldString(60); break; //stockreport Daily only    
+                case DailyFin: retString = LangHandler.GetFieldString(26); break; // Financial day report
+                case MonthlyFin: retString = LangHandler.GetFieldString(27); break; // Financial month report
+                case MonthlyNet: retString = LangHandler.GetFieldString(28); break; // Net sales
+                case HourlyFin: retString = LangHandler.GetFieldString(29); break; // Hourly report
+                case DailyFunc: retString = LangHandler.GetFieldString(30); break; // Functions day report
+                case MonthlyFunc: retString = LangHandler.GetFieldString(31); break; // Functions month report
+                case DailyItem: retString = LangHandler.GetFieldString(32); break; // Item sales day report
+                case MonthlyItem: retString = LangHandler.GetFieldString(33); break; // Item sales month report
+                case DailyItemName: retString = LangHandler.GetFieldString(34); break; // Item by name day report
+                case MonthlyItemName: retString = LangHandler.GetFieldString(35); break; // Item by name month
+                case DailyItemWGR: retString = LangHandler.GetFieldString(36); break; // Item by WGR day
+                case MonthlyItemWGR: retString = LangHandler.GetFieldString(37); break; // Item by WGR month
+                case DailyItemGroup: retString = LangHandler.GetFieldString(38); break; // Item by WGD day
+                case MonthlyItemGroup: retString = LangHandler.GetFieldString(39); break; // Item by WGD month
+                case DailyTopQTY: retString = LangHandler.GetFieldString(40); break; // Top by QTY day
+                case MonthlyTopQTY: retString = LangHandler.GetFieldString(41); break; // Top by QTY month
+                case DailyTopAMT: retString = LangHandler.GetFieldString(42); break; // Top by AMT day
+                case MonthlyTopAMT: retString = LangHandler.GetFieldString(43); break; // Top by AMT month
+                case DailyItemByTime: retString = LangHandler.GetFieldString(44); break; // Item by time day
+                case MonthlyItemByTime: retString = LangHandler.GetFieldString(45); break; // Item by time month
+                case DailyTimeByItem: retString = LangHandler.GetFieldString(46); break; //Time by item day
+                case MonthlyTimeByItem: retString = LangHandler.GetFieldString(47); break; //Time by item month
+                case DailyDept: retString = LangHandler.GetFieldString(48); break; //department day
+                case MonthlyDept: retString = LangHandler.GetFieldString(49); break; //department month
+                case DiagramDept: retString = LangHandler.GetFieldString(50); break; //diagrrm department
+                case DailyGroup: retString = LangHandler.GetFieldString(51); break; //group day
+                case MonthlyGroup: retString = LangHandler.GetFieldString(52); break; //group month
+                case DiagramGroup: retString = LangHandler.GetFieldString(53); break; //diagram group
+                case DailyClerk: retString = LangHandler.GetFieldString(54); break; //clerk day
+                case MonthlyClerk: retString = LangHandler.GetFieldString(55); break; //clerk month
+                case DailyTableAmount: retString = LangHandler.GetFieldString(56); break; //top table by amount daily
+                case MonthlyTableAmount: retString = LangHandler.GetFieldString(57); break; //top table by amount monthly
+                case DailyTableTime: retString = LangHandler.GetFieldString(58); break; //table by time daily
+                case MonthlyTableTime: retString = LangHandler.GetFieldString(59); break; //table by time monthly
+                case StockReport: retString = LangHandler.GetFieldString(60); break; //stockreport Daily only    
             }
             
             
@@ -157,23 +157,23 @@ namespace CloudReporter.ReportBoxes
             string retString = string.Empty;
             switch (reportNo)
             {
-                case 11: // Day with item - Financial
-                case 12: // Day with function
-                case 14: // Item sold day report
-                case 15: //department
-                case 16: //group
-                case 17: //clerk
-                case 25: //table
-                case 64://stockReport
-                case 214: // Top by QTY day
-                case 311: // Hourly report
-                case 314: // Top by AMT day
-                case 414: // Item by time day
-                case 514: // Time by item day
-                case 1014: // Item by name day report
-                case 1025://table by time daily
-                case 2014: // Item by WGR day
-                case 3014: // Item by group day
+                case DailyFin: // Day with item - Financial
+                case DailyFunc: // Day with function
+                case DailyItem: // Item sold day report
+                case DailyDept: //department
+                case DailyGroup: //group
+                case DailyClerk: //clerk
+                case DailyTableAmount: //table
+                case StockReport://stockReport
+                case DailyTopQTY: // Top by QTY day
+                case HourlyFin: // Hourly report
+                case DailyTopAMT: // Top by AMT day
+                case DailyItemByTime: // Item by time day
+                case DailyTimeByItem: // Time by item day
+                case DailyItemName: // Item by name day report
+                case DailyTableTime://table by time daily
+                case DailyItemWGR: // Item by WGR day
+                case DailyItemGroup: // Item by group day
                     // The format gives a two-digit day, a dot, the full month name and a
                     // four-digit year. Month names come from the current culture because no format
                     // provider is passed.
@@ -186,24 +186,24 @@ namespace CloudReporter.ReportBoxes
                     }
                     break;
 
-                case 111: // Month with item - Financial
-                case 112: // Month with function
-                case 114: // Item sold month report
-                case 115: //department
-                case 116: //group
-                case 117: //clerk
-                case 125: //table
-                case 1114: // Item by name month
-                case 1125://table by time monthly
-                case 211: // Net sales
-                case 215: //department
-                case 216: //group
-                case 1214: // Top by QTY month
-                case 1314: // Top by AMT month
-                case 1414: // Item by time month
-                case 1514: // Time by item month
-                case 2114: // Item by WGR Month
-                case 3114: // Item by group month
+                case MonthlyFin: // Month with item - Financial
+                case MonthlyFunc: // Month with function
+                case MonthlyItem: // Item sold month report
+                case MonthlyDept: //department
+                case MonthlyGroup: //group
+                case MonthlyClerk: //clerk
+                case MonthlyTableAmount: //table
+                case MonthlyItemName: // Item by name month
+                case MonthlyTableTime://table by time monthly
+                case MonthlyNet: // Net sales
+                case DiagramDept: //department
+                case DiagramGroup: //group
+                case MonthlyTopQTY: // Top by QTY month
+                case MonthlyTopAMT: // Top by AMT month
+                case MonthlyItemByTime: // Item by time month
+                case MonthlyTimeByItem: // Time by item month
+                case MonthlyItemWGR: // Item by WGR Month
+                case MonthlyItemGroup: // Item by group month
                     // Month reports show only the start's month and year. The end is ignored, so a
                     // range across months still shows only the first.
                     retString = getHeadText(reportNo) + start.ToString(" MMMM yyyy");
@@ -228,23 +228,23 @@ namespace CloudReporter.ReportBoxes
             string retString = string.Empty;
             switch (reportNo)
             {
-                case 11: // Day with item - Financial
-                case 12: // Day with function
-                case 14: // Item sold day report
-                case 15: //department
-                case 16: //group
-                case 17: //clerk
-                case 25: //table
-                case 64://stockReport
-                case 214: // Top by QTY day
-                case 311: // Hourly report
-                case 314: // Top by AMT day
-                case 414: // Item by time day
-                case 514: // Time by item day
-                case 1014: // Item by name day report
-                case 1025://table by time daily
-                case 2014: // Item by WGR day
-                case 3014: // Item by group day
+                case DailyFin: // Day with item - Financial
+                case DailyFunc: // Day with function
+                case DailyItem: // Item sold day report
+                case DailyDept: //department
+                case DailyGroup: //group
+                case DailyClerk: //clerk
+                case DailyTableAmount: //table
+                case StockReport://stockReport
+                case DailyTopQTY: // Top by QTY day
+                case HourlyFin: // Hourly report
+                case DailyTopAMT: // Top by AMT day
+                case DailyItemByTime: // Item by time day
+                case DailyTimeByItem: // Time by item day
+                case DailyItemName: // Item by name day report
+                case DailyTableTime://table by time daily
+                case DailyItemWGR: // Item by WGR day
+                case DailyItemGroup: // Item by group day
                     retString = getHeadText(reportNo) + start.ToString(" dd.MMMM yyyy");
                     if (start.Date != end.Date)
                     {
@@ -252,24 +252,24 @@ namespace CloudReporter.ReportBoxes
                     }
                     break;
 
-                case 111: // Month with item - Financial
-                case 112: // Month with function
-                case 114: // Item sold month report
-                case 115: //department
-                case 116: //group
-                case 117: //clerk
-                case 125: //table
-                case 1114: // Item by name month
-                case 1125://table by time monthly
-                case 211: // Net sales
-                case 215: //department
-                case 216: //group
-                case 1214: // Top by QTY month
-                case 1314: // Top by AMT month
-                case 1414: // Item by time month
-                case 1514: // Time by item month
-                case 2114: // Item by WGR Month
-                case 3114: // Item by group month
+                case MonthlyFin: // Month with item - Financial
+                case MonthlyFunc: // Month with function
+                case MonthlyItem: // Item sold month report
+                case MonthlyDept: //department
+                case MonthlyGroup: //group
+                case MonthlyClerk: //clerk
+                case MonthlyTableAmount: //table
+                case MonthlyItemName: // Item by name month
+                case MonthlyTableTime://table by time monthly
+                case MonthlyNet: // Net sales
+                case DiagramDept: //department
+                case DiagramGroup: //group
+                case MonthlyTopQTY: // Top by QTY month
+                case MonthlyTopAMT: // Top by AMT month
+                case MonthlyItemByTime: // Item by time month
+                case MonthlyTimeByItem: // Time by item month
+                case MonthlyItemWGR: // Item by WGR Month
+                case MonthlyItemGroup: // Item by group month
                     retString = getHeadText(reportNo) + start.ToString(" MMMM yyyy");
                     break;
 
