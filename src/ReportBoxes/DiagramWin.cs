@@ -37,7 +37,7 @@ namespace CloudReporter.ReportBoxes
                 string[] salesData;
                 switch (ReportNum)
                 {
-                    case 211:
+                    case BoxText.MonthlyNet:
                         salesData = result.SalesData;
                         for (int i = 0; i < salesData.Length; i++)
                         {
@@ -55,8 +55,8 @@ namespace CloudReporter.ReportBoxes
                         }
                         return;
 
-                    case 215:
-                    case 216:
+                    case BoxText.DiagramDept:
+                    case BoxText.DiagramGroup:
                         salesData = result.SalesData;
                         for (int i = 0; i < salesData.Length; i++)
                         {
@@ -75,12 +75,12 @@ namespace CloudReporter.ReportBoxes
             {
                 switch (ReportNum)
                 {
-                    case 211:
+                    case BoxText.MonthlyNet:
                         chart.Series["Umsatz"].Points.Clear();
                         return;
 
-                    case 215:
-                    case 216:
+                    case BoxText.DiagramDept:
+                    case BoxText.DiagramGroup:
                         chart.Series["Quantity"].Points.Clear();
                         break;
                 }
@@ -103,11 +103,11 @@ namespace CloudReporter.ReportBoxes
             // leaves an empty chart.
             switch (ReportNum)
             {
-                case 211:
+                case BoxText.MonthlyNet:
                     chart.Series["Umsatz"].Points.Clear();
                     break;
-                case 215:
-                case 216:
+                case BoxText.DiagramDept:
+                case BoxText.DiagramGroup:
                     chart.Series["Quantity"].Points.Clear();
                     break;
             }
@@ -117,7 +117,7 @@ namespace CloudReporter.ReportBoxes
                 string[] salesData;
                 switch (ReportNum)
                 {
-                    case 211:
+                    case BoxText.MonthlyNet:
                         salesData = result.SalesData;
                         for (int i = 0; i < salesData.Length; i++)
                         {
@@ -133,8 +133,8 @@ namespace CloudReporter.ReportBoxes
                         }
                         break;
 
-                    case 215:
-                    case 216:
+                    case BoxText.DiagramDept:
+                    case BoxText.DiagramGroup:
                         salesData = result.SalesData;
                         for (int i = 0; i < salesData.Length; i++)
                         {

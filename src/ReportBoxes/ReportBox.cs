@@ -27,38 +27,38 @@ namespace CloudReporter.ReportBoxes
             // the filler classes take Controls[0] of the group box as their view.
             switch (reportNo)
             {
-                case 11:
-                case 12:
-                case 14:
-                case 15:
-                case 16:
-                case 17:
-                case 25:
-                case 64:
-                case 111:
-                case 112:
-                case 114:
-                case 115:
-                case 116:
-                case 117:
-                case 125:
-                case 214:
-                case 311:
-                case 314:
-                case 414:
-                case 514:
-                case 1014:
-                case 1025:
-                case 1114:
-                case 1125:
-                case 1214:
-                case 1314:
-                case 1414:
-                case 1514:
-                case 2014:
-                case 2114:
-                case 3014:
-                case 3114:
+                case BoxText.DailyFin:
+                case BoxText.DailyFunc:
+                case BoxText.DailyItem:
+                case BoxText.DailyDept:
+                case BoxText.DailyGroup:
+                case BoxText.DailyClerk:
+                case BoxText.DailyTableAmount:
+                case BoxText.StockReport:
+                case BoxText.MonthlyFin:
+                case BoxText.MonthlyFunc:
+                case BoxText.MonthlyItem:
+                case BoxText.MonthlyDept:
+                case BoxText.MonthlyGroup:
+                case BoxText.MonthlyClerk:
+                case BoxText.MonthlyTableAmount:
+                case BoxText.DailyTopQTY:
+                case BoxText.HourlyFin:
+                case BoxText.DailyTopAMT:
+                case BoxText.DailyItemByTime:
+                case BoxText.DailyTimeByItem:
+                case BoxText.DailyItemName:
+                case BoxText.DailyTableTime:
+                case BoxText.MonthlyItemName:
+                case BoxText.MonthlyTableTime:
+                case BoxText.MonthlyTopQTY:
+                case BoxText.MonthlyTopAMT:
+                case BoxText.MonthlyItemByTime:
+                case BoxText.MonthlyTimeByItem:
+                case BoxText.DailyItemWGR:
+                case BoxText.MonthlyItemWGR:
+                case BoxText.DailyItemGroup:
+                case BoxText.MonthlyItemGroup:
                     {
                         this.ReportView = new ListView();
                         // The view sits 15 pixels down, below the group box caption, and is 3 and
@@ -81,7 +81,7 @@ namespace CloudReporter.ReportBoxes
                     break;
                 // Report 211 uses a column chart with a single "Umsatz" series in its own chart
                 // area.
-                case 211:
+                case BoxText.MonthlyNet:
                     {
                         this.ReportChart = new Chart();
                         this.ReportChart.Location = new Point(0, 15);
@@ -98,8 +98,8 @@ namespace CloudReporter.ReportBoxes
                     }
                     break;
                 // Reports 215 and 216 use a pie chart with a table legend docked on the right.
-                case 215:
-                case 216:
+                case BoxText.DiagramDept:
+                case BoxText.DiagramGroup:
                     {
                         this.ReportChart = new Chart();
                         this.ReportChart.Location = new Point(0, 15);
@@ -125,71 +125,71 @@ namespace CloudReporter.ReportBoxes
             // added above.
             switch (reportNo)
             {
-                case 11:
-                case 111:
-                case 311:
+                case BoxText.DailyFin:
+                case BoxText.MonthlyFin:
+                case BoxText.HourlyFin:
                     {
                         FinancialReport.FinancialWin finWin = new FinancialReport.FinancialWin();
                         finWin.Create(Box,reportNo);
                     }
                     break;
-                case 12:
-                case 17:
-                case 112:
-                case 117:
+                case BoxText.DailyFunc:
+                case BoxText.DailyClerk:
+                case BoxText.MonthlyFunc:
+                case BoxText.MonthlyClerk:
                     {
                         FunctionWin funWin = new FunctionWin();
                         funWin.Create(Box,reportNo);
                     }
                     break;
-                case 14:
-                case 15:
-                case 16:
-                case 114:
-                case 115:
-                case 116:
-                case 214:
-                case 314:
-                case 414:
-                case 514:
-                case 1014:
-                case 1114:
-                case 1214:
-                case 1314:
-                case 1414:
-                case 1514:
-                case 2014:
-                case 2114:
-                case 3014:
-                case 3114:
+                case BoxText.DailyItem:
+                case BoxText.DailyDept:
+                case BoxText.DailyGroup:
+                case BoxText.MonthlyItem:
+                case BoxText.MonthlyDept:
+                case BoxText.MonthlyGroup:
+                case BoxText.DailyTopQTY:
+                case BoxText.DailyTopAMT:
+                case BoxText.DailyItemByTime:
+                case BoxText.DailyTimeByItem:
+                case BoxText.DailyItemName:
+                case BoxText.MonthlyItemName:
+                case BoxText.MonthlyTopQTY:
+                case BoxText.MonthlyTopAMT:
+                case BoxText.MonthlyItemByTime:
+                case BoxText.MonthlyTimeByItem:
+                case BoxText.DailyItemWGR:
+                case BoxText.MonthlyItemWGR:
+                case BoxText.DailyItemGroup:
+                case BoxText.MonthlyItemGroup:
                     {
                         ItemWin itemWin = new ItemWin();
                         itemWin.Create(Box, reportNo);
                     }
                     break;
-                case 25:
-                case 125:
-                case 1025:
-                case 1125:
+                case BoxText.DailyTableAmount:
+                case BoxText.MonthlyTableAmount:
+                case BoxText.DailyTableTime:
+                case BoxText.MonthlyTableTime:
                     {
                         TableWin tableWin = new TableWin();
                         tableWin.Create(Box, reportNo);
                     }
                     break;
-                case 64:
+                case BoxText.StockReport:
                     {
                         StockWin stockWin = new StockWin();
                         stockWin.Create(Box, reportNo);
                     }
                     break;
-                case 211:
+                case BoxText.MonthlyNet:
                     {
                         DiagramWin diaWin = new DiagramWin();
                         diaWin.Create(Box, reportNo);
                     }
                     break;
-                case 215:
-                case 216:
+                case BoxText.DiagramDept:
+                case BoxText.DiagramGroup:
                     {
                         DiagramWin diaWin = new ReportBoxes.DiagramWin();
                         diaWin.Create(Box, reportNo);
@@ -215,71 +215,71 @@ namespace CloudReporter.ReportBoxes
             this.Box.Text = BoxText.getHeadDateText(reportNo, start, end);
             switch (reportNo)
             {
-                case 11:
-                case 111:
-                case 311:
+                case BoxText.DailyFin:
+                case BoxText.MonthlyFin:
+                case BoxText.HourlyFin:
                     {
                         FinancialReport.FinancialWin finWin = new FinancialReport.FinancialWin();
                         finWin.Refresh(Box, reportNo);
                     }
                     break;
-                case 12:
-                case 17:
-                case 112:
-                case 117:
+                case BoxText.DailyFunc:
+                case BoxText.DailyClerk:
+                case BoxText.MonthlyFunc:
+                case BoxText.MonthlyClerk:
                     {
                         FunctionWin funWin = new FunctionWin();
                         funWin.Refresh(Box, reportNo);
                     }
                     break;
-                case 14:
-                case 15:
-                case 16:
-                case 114:
-                case 115:
-                case 116:
-                case 214:
-                case 314:
-                case 414:
-                case 514:
-                case 1014:
-                case 1114:
-                case 1214:
-                case 1314:
-                case 1414:
-                case 1514:
-                case 2014:
-                case 2114:
-                case 3014:
-                case 3114:
+                case BoxText.DailyItem:
+                case BoxText.DailyDept:
+                case BoxText.DailyGroup:
+                case BoxText.MonthlyItem:
+                case BoxText.MonthlyDept:
+                case BoxText.MonthlyGroup:
+                case BoxText.DailyTopQTY:
+                case BoxText.DailyTopAMT:
+                case BoxText.DailyItemByTime:
+                case BoxText.DailyTimeByItem:
+                case BoxText.DailyItemName:
+                case BoxText.MonthlyItemName:
+                case BoxText.MonthlyTopQTY:
+                case BoxText.MonthlyTopAMT:
+                case BoxText.MonthlyItemByTime:
+                case BoxText.MonthlyTimeByItem:
+                case BoxText.DailyItemWGR:
+                case BoxText.MonthlyItemWGR:
+                case BoxText.DailyItemGroup:
+                case BoxText.MonthlyItemGroup:
                     {
                         ItemWin itemWin = new ItemWin();
                         itemWin.Refresh(Box, reportNo);
                     }
                     break;
-                case 25:
-                case 125:
-                case 1025:
-                case 1125:
+                case BoxText.DailyTableAmount:
+                case BoxText.MonthlyTableAmount:
+                case BoxText.DailyTableTime:
+                case BoxText.MonthlyTableTime:
                     {
                         TableWin tableWin = new TableWin();
                         tableWin.Refresh(Box, reportNo);
                     }
                     break;
-                case 64:
+                case BoxText.StockReport:
                     {
                         StockWin stockWin = new StockWin();
                         stockWin.Refresh(Box, reportNo);
                     }
                     break;
-                case 211:
+                case BoxText.MonthlyNet:
                     {
                         DiagramWin diaWin = new DiagramWin();
                         diaWin.Refresh(Box, reportNo);
                     }
                     break;
-                case 215:
-                case 216:
+                case BoxText.DiagramDept:
+                case BoxText.DiagramGroup:
                     {
                         DiagramWin diaWin = new ReportBoxes.DiagramWin();
                         diaWin.Refresh(Box, reportNo);
