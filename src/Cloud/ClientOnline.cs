@@ -1,3 +1,4 @@
+using CloudReporter.ReportBoxes;
 using CloudReporter.ReportTools;
 using CloudReporter.Tools;
 using static CloudReporter.Cloud.ClientHttp;
@@ -32,37 +33,37 @@ namespace CloudReporter.Cloud
 			// on unchanged. Unknown numbers give an empty SalesResponce rather than an error.
 			switch(ReportNo){
 				
-				case 11:
-				case 111:
+				case BoxText.DailyFin:
+				case BoxText.MonthlyFin:
 				//get Finanial reports
 				return new ReportCalculator().GetFinReport(Main.getCurShop(), Main.GetStartTime(), Main.GetEndTime(),ReportNo);
 					
-				case 12:
-				case 112:
+				case BoxText.DailyFunc:
+				case BoxText.MonthlyFunc:
 				   //get Freport reports
 					return new ReportCalculator().GetFreeReport(Main.getCurShop(), Main.GetStartTime(), Main.GetEndTime(), ReportNo);
 				
 
-				case 14:
-				case 114:
+				case BoxText.DailyItem:
+				case BoxText.MonthlyItem:
 				//get Item reports
 				return new ReportCalculator().GetItemReport(Main.getCurShop(), Main.GetStartTime(), Main.GetEndTime(), ReportNo);
 				
 
-				case 15:
-				case 115:
+				case BoxText.DailyDept:
+				case BoxText.MonthlyDept:
 				// get Department reports
 				return new ReportCalculator().GetDeptReport(Main.getCurShop(), Main.GetStartTime(), Main.GetEndTime(), ReportNo);
 				
 
-				case 16:
-				case 116:
+				case BoxText.DailyGroup:
+				case BoxText.MonthlyGroup:
 				//get Group reports
 				return new ReportCalculator().GetGroupReport(Main.getCurShop(), Main.GetStartTime(), Main.GetEndTime(), ReportNo);
 				
 
-				case 17:
-				case 117:
+				case BoxText.DailyClerk:
+				case BoxText.MonthlyClerk:
 				// get Clerk reports
 				return new ReportCalculator().GetClerkReport(Main.getCurShop(), Main.GetStartTime(), Main.GetEndTime(), ReportNo);
 				
